@@ -980,7 +980,7 @@ public class CadeadoClass : MonoBehaviour {
             
             if (passagemTrigger && AppPrefs.GetInt(passagemTrigger.name) != 1)
                 passagemTrigger.enabled = true;
-            if (cadeadoClicker && AppPrefs.GetInt(passagemTrigger.name) != 1) cadeadoClicker.enabled = true;
+            if (cadeadoClicker && (!passagemTrigger || AppPrefs.GetInt(passagemTrigger.name) != 1)) cadeadoClicker.enabled = true;
             if (!forNPC && !GetComponent<InputAccelerometer>() && !keepCollision) blockPassage.SetActive(false);
         }
     }

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 public class SoundController : MonoBehaviour {
     public static SoundController instance;
+    public enum SoundEffects { entraLivro, saiLivro }
     public AudioSource source;
     public List<AudioSource> sourceSFX;
     public AudioSource sourceSFXMain;

@@ -1,0 +1,334 @@
+// The host's part: builds the game's scene as Unity would load it (objects, components and the fields the
+// scene sets, the prefabs registered as engine assets, the button and animation-event wiring), then starts it.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Pathfinding;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Cena
+{
+	public const int Toque = 8, Obstaculo = 9;
+	public GameMaster gm;
+	public GameObject timo, clarice, target, cam, canvas, hub, medieval, item, cadeado, passagem, chave, livroHub;
+	public Button btMochila, btTimo, btClarice;
+	public List<GameObject> livros = new List<GameObject>();
+	public ChavesCountUI chavesUI;
+	public UIController ui;
+
+	// builds the scene; `extra` adds to it before it starts (as a test scene would hold more objects)
+	public static Cena Monta(string prefs = null, Action<Cena> extra = null)
+	{
+		Host.Clear();
+		PlayerPrefs.FilePath = prefs;
+		Screen.width = 1920; Screen.height = 1080;
+		var c = new Cena();
+		c.Constroi();
+		extra?.Invoke(c);
+		Host.StartScene();
+		Host.SceneLoader = i => Monta(prefs, extra);
+		return c;
+	}
+
+	public static GameObject Obj(string name, GameObject parent, Vector3 pos, string tag = "Untagged", int layer = 0)
+	{
+		var go = new GameObject(name);
+		go.tag = tag; go.layer = layer;
+		if (parent != null) go.transform.SetParent(parent.transform);
+		go.transform.position = pos;
+		return go;
+	}
+
+	public static BoxCollider2D Box(GameObject go, float w, float h, bool trigger)
+	{
+		var b = go.AddComponent<BoxCollider2D>();
+		b.size = new Vector2(w, h); b.isTrigger = trigger;
+		return b;
+	}
+
+	public static GameObject Sprite(string name, GameObject parent, Vector3 pos, string tag = "Untagged", int layer = 0)
+	{
+		var go = Obj(name, parent, pos, tag, layer);
+		go.AddComponent<SpriteRenderer>().sprite = new Sprite();
+		return go;
+	}
+
+	public static GameObject UI(string name, GameObject parent, Vector2 pos, Vector2 size, string tag = "Untagged")
+	{
+		var go = new GameObject(name);
+		go.tag = tag;
+		var rt = go.AddComponent<RectTransform>();
+		rt.SetParent(parent.transform);
+		rt.localScale = Vector3.one;
+		rt.anchoredPosition = pos; rt.sizeDelta = size;
+		go.AddComponent<Image>();
+		return go;
+	}
+
+	// a [SerializeField] private field, as the scene sets it
+	public static void Set(object o, string field, object value)
+	{
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null) { f.SetValue(o, value); return; }
+		}
+		throw new MissingFieldException(o.GetType().Name, field);
+	}
+
+	static Animator Anim(GameObject go)
+	{
+		var a = go.AddComponent<Animator>();
+		a.Play("Idle", 0); a.Play("Idle", 1);
+		return a;
+	}
+
+	GameObject Player(string name, Vector3 pos, bool ehClarice)
+	{
+		var p = Sprite(name, null, pos, "Player");
+		Box(p, 0.6f, 0.6f, true);
+		p.AddComponent<Seeker>();
+		var lerp = p.AddComponent<AILerp_Modify>();
+		lerp.speed = 3;
+		p.AddComponent<AIDestinationSetter>().target = target.transform;
+		var pc = p.AddComponent<PlayerController>();
+		pc.anim = Anim(p);
+		pc.clarice = ehClarice;
+		pc.audioScript = p.AddComponent<PlayerAudio>();
+		pc.audioScript.source = p.AddComponent<AudioSource>();
+		var balao = Sprite("Balao", p, pos + new Vector3(0, 1, 0));
+		pc.balaoTip = balao.AddComponent<BalaoTip>();
+		pc.balaoTip.enabled = false;
+		var mao = Obj("Mao", p, pos);
+		Obj("Chave_Anim", mao, pos);
+		return p;
+	}
+
+	GameObject Mundo(string name, bool ativo)
+	{
+		var m = Obj(name, null, Vector3.zero);
+		m.SetActive(ativo);
+		gm.worlds.Add(m);
+		gm.worldGO.Add(m);
+		return m;
+	}
+
+	void Constroi()
+	{
+		var g = new GameObject("GameMaster");
+		gm = g.AddComponent<GameMaster>();
+		var events = g.AddComponent<Events>();
+		var click = g.AddComponent<EventClick>();
+		ui = g.AddComponent<UIController>();
+		var sound = g.AddComponent<SoundController>();
+		gm.events = events; gm.evntClick = click; gm.uiController = ui; gm.soundController = sound;
+		gm.worlds = new List<GameObject>(); gm.worldGO = new List<GameObject>();
+		gm.livrosAtivos = new List<bool> { true, false, false, false, false, true };
+		gm.worldNow = WORLD.Medieval;
+		click.mask = 1 << Toque;
+		click.uiObjectFollow = new List<Image>();
+		click.cantCatchItem = new Sprite(); click.onlyTimo = new Sprite();
+		click.canFollowPlayer = true;
+		events.FeicaoPersonagemTimo = new List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
+		events.FeicaoPersonagemClarice = new List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
+		events.timeFeicao = 2;
+
+		// som
+		sound.source = g.AddComponent<AudioSource>();
+		sound.sourceSFXMain = g.AddComponent<AudioSource>();
+		sound.sourceSFX = new List<AudioSource>();
+		foreach (var f in new[] { "medievalBGM", "dinossauroBGM", "detetiveBGM", "fantasiaBGM", "pirataBGM", "vanBGM" })
+			Set(sound, f, new AudioClip { name = f });
+		ui.sfxSourceUI = g.AddComponent<AudioSource>();
+		ui.sfxAudios = new List<AudioClip>();
+		for (int i = 0; i < 6; i++) ui.sfxAudios.Add(new AudioClip { name = "ui" + i });
+
+		// alvo do toque
+		target = Obj("Target", null, new Vector3(-5, 0, 0), "playerTarget");
+		gm.targetPlayer = target;
+		var mover = target.AddComponent<TargetMover_Touch>();
+		mover.mask = 1 << Toque; mover.target = target.transform;
+		mover.onlyOnDoubleClick = true; mover.use2D = true;
+		target.AddComponent<Animator>();
+
+		timo = Player("Timo", new Vector3(-5, 0, 0), false);
+		clarice = Player("Clarice", new Vector3(-5, 0, 0), true);
+		clarice.SetActive(false);
+		gm.playerTimo = timo; gm.playerClarice = clarice; gm.activatedPlayer = timo;
+		gm.chavesColetadas = new List<GameObject>(); gm.touchableGO = new List<GameObject>();
+
+		// camera
+		cam = Obj("Main Camera", null, new Vector3(0, 0, -10), "MainCamera");
+		var camera = cam.AddComponent<Camera>();
+		camera.orthographic = true; camera.orthographicSize = 4;
+		gm.cam = camera;
+		var bound = cam.AddComponent<BoundCamera>();
+		bound.minCameraPos = new Vector3(0, 0, -10); bound.maxCameraPos = new Vector3(0, 0, -10);
+		Set(bound, "smoothTimeX", 0.2f); Set(bound, "smoothTimeY", 0.2f); Set(bound, "bounds", true);
+		Set(bound, "smoothFocus", 3f); Set(bound, "movementThreshold", 1f);
+		gm.boundCamera = bound;
+		var fade = cam.AddComponent<CameraFade>();
+		fade.spriteFade = Sprite("Fade", cam, cam.transform.position + new Vector3(0, 0, 1)).GetComponent<SpriteRenderer>();
+		fade.fadeTime = 1;
+		gm.cameraFade = fade;
+
+		// canvas
+		canvas = new GameObject("Canvas");
+		canvas.tag = "EventSystem";
+		canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+		var cv = canvas.AddComponent<Canvas>();
+		cv.worldCamera = camera;
+		canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920, 1080);
+		gm.mainCanvas = cv;
+		gm.mainCanvasGraphicRaycast = canvas.AddComponent<GraphicRaycaster>();
+		mover.eventSystem = canvas.AddComponent<EventSystem>();
+
+		var painelFeicao = UI("PainelFeicao", canvas, new Vector2(-700, 300), new Vector2(200, 200));
+		painelFeicao.SetActive(false);
+		var painelTutorial = UI("PainelTutorial", canvas, new Vector2(0, -700), new Vector2(1200, 300));
+		UI("Texto", painelTutorial, Vector2.zero, new Vector2(1100, 250)).AddComponent<Text>();
+		painelTutorial.SetActive(false);
+		Set(events, "painelFeicao", painelFeicao); Set(events, "painelTutorial", painelTutorial);
+
+		// chaves
+		var pnChaves = UI("Chaves", canvas, new Vector2(0, 600), new Vector2(600, 120));
+		chavesUI = pnChaves.AddComponent<ChavesCountUI>();
+		UI("MenuChave", pnChaves, Vector2.zero, new Vector2(600, 120));
+		var medalhao = UI("MenuMedalhao", pnChaves, Vector2.zero, new Vector2(600, 120));
+		for (int i = 0; i < 3; i++) UI("Medalhao" + i, medalhao, new Vector2(-150 + 150 * i, 0), new Vector2(100, 100));
+		medalhao.SetActive(false);
+		var chaveUI = UI("ChaveUI", canvas, Vector2.zero, new Vector2(100, 100));
+		Host.RegisterAsset("Prefebs/ChaveUI", chaveUI);
+		chavesUI.chaves = chaveUI;
+		chavesUI.notCatched = new Color(0, 0, 0, 0.5f); chavesUI.catched = Color.white;
+		Set(chavesUI, "speed", 0.5f);
+		ui.chavesCountUI = chavesUI;
+
+		// livros (um botão por mundo, na ordem de WORLD) e o hub
+		var pnLivros = UI("PnWorldLivros", canvas, new Vector2(0, 0), new Vector2(1500, 300));
+		chavesUI.pnWorldLivros = pnLivros;
+		ui.pnWorldLivros = pnLivros;
+		ui.livroNovo = UI("LivroNovo", canvas, new Vector2(860, -300), new Vector2(60, 60));
+		ui.livroNovo.SetActive(false);
+
+		var mundos = new List<GameObject>();
+		string[] nomes = { "Medieval", "Dinossauro", "Detetive", "Fantasia", "Piratas", "Van" };
+		for (int i = 0; i < 6; i++)
+		{
+			var m = Mundo(nomes[i], i == 0);
+			mundos.Add(m);
+			var chao = Obj("Chao", m, Vector3.zero, "ground", Toque);
+			Box(chao, 13, 7, true);
+			var pos = Obj("PosWorld", m, new Vector3(-5, 0, 0));
+			var bt = UI("Livro" + nomes[i], i < 5 ? pnLivros : canvas, new Vector2(-600 + 300 * (i % 5), i < 5 ? 0 : -300), new Vector2(200, 250), "BookUIChangeWorld");
+			bt.transform.localScale = Vector3.zero;
+			var button = bt.AddComponent<Button>();
+			button.targetGraphic = bt.GetComponent<Image>();
+			var uw = bt.AddComponent<UiWorldButton>();
+			uw.bt_PnLivros = button; uw.posWorld = pos.transform; uw.worldButton = (WORLD)i;
+			uw.newUnlocked = UI("Novo", bt, new Vector2(80, 100), new Vector2(40, 40));
+			uw.newUnlocked.SetActive(false);
+			var b = bt;
+			button.onClick.AddListener(() => fade.ChangeWorld(b));
+			livros.Add(bt);
+			if (i == 5) ui.btHub = bt;
+		}
+		medieval = mundos[0]; hub = mundos[5];
+		pnLivros.GetComponent<Image>().enabled = false;
+		pnLivros.SetActive(false);
+
+		btMochila = UI("BtMochila", canvas, new Vector2(860, -440), new Vector2(150, 150)).AddComponent<Button>();
+		btMochila.onClick.AddListener(ui.AtivaListaLivros);
+		Set(ui, "btMochila", btMochila.gameObject);
+		Set(ui, "imageBackpack", new List<Sprite> { new Sprite(), new Sprite() });
+		Set(ui, "nightTweenList", new List<GameObject>());
+
+		GameMaster.staticBtMaiorUI = new Vector2(-860, -400); GameMaster.staticBtMenorUI = new Vector2(-700, -440);
+		btTimo = UI("BtTimo", canvas, GameMaster.staticBtMaiorUI, new Vector2(150, 150)).AddComponent<Button>();
+		btClarice = UI("BtClarice", canvas, GameMaster.staticBtMenorUI, new Vector2(150, 150)).AddComponent<Button>();
+		btClarice.transform.localScale = new Vector3(.8f, .8f, .8f);
+		gm.btTimo = btTimo; gm.btClarice = btClarice; gm.changeCharacter = btClarice;
+		btTimo.onClick.AddListener(events.ChangeCharacter);
+		btClarice.onClick.AddListener(events.ChangeCharacter);
+
+		// painéis do menu, pelo índice de PainelStatus
+		var painelMenu = UI("PainelMenu", canvas, Vector2.zero, new Vector2(1920, 1080));
+		painelMenu.GetComponent<Image>().enabled = false;
+		Set(ui, "painelMenu", painelMenu);
+		string[] paineis = { "Pause", "Compra", "NewGame", "AgeRestrict", "Splashscreen" };
+		foreach (var p in paineis) UI("Pn" + p, painelMenu, Vector2.zero, new Vector2(1000, 700)).SetActive(false);
+		ui.disableAndroid = new List<GameObject>();
+		ui.pnCompras = new List<GameObject> { UI("Compra0", painelMenu.transform.GetChild(1).gameObject, Vector2.zero, new Vector2(900, 600)), UI("Compra1", painelMenu.transform.GetChild(1).gameObject, Vector2.zero, new Vector2(900, 600)) };
+		ui.pnCompraRestaurada = UI("CompraRestaurada", canvas, Vector2.zero, new Vector2(600, 300));
+		ui.pnCompraRestaurada.SetActive(false);
+		var toggles = new Toggle[2];
+		for (int i = 0; i < 2; i++)
+		{
+			var t = UI(i == 0 ? "TgMusica" : "TgEfeitos", painelMenu.transform.GetChild(0).gameObject, new Vector2(-200 + 400 * i, 0), new Vector2(150, 150));
+			toggles[i] = t.AddComponent<Toggle>();
+			toggles[i].graphic = UI("Check", t, Vector2.zero, new Vector2(100, 100)).GetComponent<Image>();
+		}
+		sound.musicToggle = toggles[0]; sound.sfxToggle = toggles[1];
+
+		// prefabs e materiais, como os assets do projeto
+		var mov = UI("UI_MovingObject", canvas, Vector2.zero, new Vector2(100, 100));
+		UI("Fogo", mov, Vector2.zero, new Vector2(100, 100)).SetActive(false);
+		UI("Agua", mov, Vector2.zero, new Vector2(100, 100)).SetActive(false);
+		var moveUI = mov.AddComponent<MoveObjectsUI>();
+		moveUI.delta = new List<float> { 5, -5 };
+		Set(moveUI, "tweenGO", new List<GameObject>());
+		mov.SetActive(false);
+		Host.RegisterAsset("Prefebs/UI_MovingObject", mov);
+		var sombra = UI("UI_MovingObject_Shadow", canvas, Vector2.zero, new Vector2(100, 100));
+		sombra.AddComponent<ShadowObjectUI>();
+		Obj("Particulas", sombra, Vector3.zero).AddComponent<ParticleSystem>();
+		Host.RegisterAsset("Prefebs/UI_MovingObject_Shadow", sombra);
+		var explode = Obj("ParticleSystemExplode", null, Vector3.zero);
+		explode.AddComponent<ParticleSystem>();
+		Host.RegisterAsset("Prefebs/ParticleSystemExplode", explode);
+		Host.RegisterAsset("Prefebs/Chave_Anim", Sprite("Chave_Anim", null, Vector3.zero));
+		Host.RegisterAsset("Materials/Sprite_Glow", new Material { name = "Sprite_Glow" });
+
+		// o mundo medieval: um item, um cadeado que segura uma passagem, e uma chave do outro lado
+		Muro(medieval, new Vector3(2.5f, 2.25f, 0), 0.5f, 2.5f);
+		Muro(medieval, new Vector3(2.5f, -2.25f, 0), 0.5f, 2.5f);
+		passagem = Obj("Passagem", medieval, new Vector3(2.5f, 0, 0));
+		var bloco = Muro(passagem, new Vector3(2.5f, 0, 0), 0.5f, 2f);
+		var pt = passagem.AddComponent<PassagemTrigger>();
+		Set(pt, "blockPassage", bloco);
+		Set(pt, "moveBlockTo", Obj("MoveBlockTo", passagem, new Vector3(2.5f, 2, 0)).transform);
+		Set(pt, "disableAfterColision", new List<GameObject>());
+
+		item = Sprite("Espada", medieval, new Vector3(-3, -2, 0), "dynamic", Toque);
+		Box(item, 0.8f, 0.8f, false);
+		var cc = item.AddComponent<ChaveClass>();
+		cc.worldNow = WORLD.Medieval; cc.objAtivo = true;
+		item.AddComponent<ChavePosition>();
+
+		cadeado = Sprite("Cadeado", medieval, new Vector3(0, 2, 0), "cadeado", Toque);
+		Box(cadeado, 1, 1, true);
+		Muro(cadeado, new Vector3(0, 2, 0), 0.6f, 0.6f);
+		var cad = cadeado.AddComponent<CadeadoClass>();
+		cad.perfectObject = item;
+		cad.unlock = new List<GameObject> { passagem };
+		cad.anim = cadeado.AddComponent<Animator>();
+
+		chave = Sprite("ChaveLivro", medieval, new Vector3(5, 0, 0));
+		Box(chave, 0.6f, 0.6f, true);
+		chave.AddComponent<ChaveLivro>();
+
+		// A* sobre os mundos
+		var astar = new GameObject("A*").AddComponent<AstarPath>();
+		astar.center = Vector3.zero; astar.width = 40; astar.depth = 20; astar.nodeSize = 0.5f;
+		astar.obstacleLayers = 1 << Obstaculo;
+	}
+
+	public static GameObject Muro(GameObject parent, Vector3 pos, float w, float h)
+	{
+		var m = Obj("Muro", parent, pos, "Untagged", Obstaculo);
+		Box(m, w, h, false);
+		return m;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Marca o cadeado onde se carrega a bola de canhao: o objeto encaixado fica preso dentro dele (CadeadoClass)
+public class BolaCanhaoTrigger : MonoBehaviour
+{
+}

@@ -1,0 +1,197 @@
+// Stand-in for the Unity engine (uGUI, event system, events): not the real UnityEngine, a plain replacement so the game's scripts run. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+	// A root canvas is kept centred on its camera (worldCamera, else Camera.main), its local units being screen pixels.
+	public class Canvas : Behaviour
+	{
+		public Camera worldCamera;
+		internal Camera Cam => worldCamera != null ? worldCamera : Camera.main;
+	}
+
+	public class CanvasGroup : Behaviour
+	{
+		public float alpha = 1;
+		public bool interactable = true, blocksRaycasts = true;
+	}
+
+	public static class RectTransformUtility
+	{
+		// Orthographic camera: the world point under the screen point, on the rectangle's plane.
+		public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+		{
+			worldPoint = cam != null ? cam.ScreenToWorldPoint(screenPoint) : (Vector3)screenPoint;
+			worldPoint.z = rect.position.z;
+			return true;
+		}
+	}
+}
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	// Instantiate gives a copied object its own event, with the same listeners (the scene's wiring).
+	internal interface ICopy { object Copy(); }
+
+	public class UnityEvent : ICopy
+	{
+		List<UnityAction> calls = new List<UnityAction>();
+		object ICopy.Copy() { UnityEvent e = (UnityEvent)MemberwiseClone(); e.calls = new List<UnityAction>(calls); return e; }
+		public void AddListener(UnityAction call) => calls.Add(call);
+		public void RemoveListener(UnityAction call) => calls.Remove(call);
+		public void RemoveAllListeners() => calls.Clear();
+		public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
+	}
+
+	public class UnityEvent<T0> : ICopy
+	{
+		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		object ICopy.Copy() { UnityEvent<T0> e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
+		public void AddListener(UnityAction<T0> call) => calls.Add(call);
+		public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
+		public void RemoveAllListeners() => calls.Clear();
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class UIBehaviour : MonoBehaviour { }
+
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current { get; set; }
+		void OnEnable() { if (current == null) current = this; }
+		void OnDisable() { if (current == this) current = null; }
+
+		// Is the pointer (a touch's fingerId, or -1 for the mouse, i.e. the first touch) over a UI element of an enabled raycaster?
+		public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
+		public bool IsPointerOverGameObject(int pointerId)
+		{
+			Vector2 p = Input.mousePosition;
+			if (pointerId >= 0) { int i = Host.touches.FindIndex(t => t.fingerId == pointerId); if (i < 0) return false; p = Host.touches[i].position; }
+			PointerEventData data = new PointerEventData(this) { position = p };
+			List<RaycastResult> results = new List<RaycastResult>();
+			foreach (Component c in Host.components.ToArray())
+				if (c is GraphicRaycaster r && !c.destroyed && r.isActiveAndEnabled) r.Raycast(data, results);
+			return results.Count > 0;
+		}
+	}
+
+	public class BaseEventData
+	{
+		public BaseEventData(EventSystem eventSystem) { }
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public Vector2 position { get; set; }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+	}
+
+	public abstract class BaseRaycaster : UIBehaviour
+	{
+		public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject { get; set; }
+		public BaseRaycaster module;
+		public int index, depth;
+		public Vector2 screenPosition;
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Graphic : UIBehaviour
+	{
+		public Color color = Color.white;
+		public bool raycastTarget = true;
+		public RectTransform rectTransform => transform as RectTransform;
+	}
+
+	public class MaskableGraphic : Graphic { }
+
+	public class Image : MaskableGraphic
+	{
+		public Sprite sprite;
+		public float fillAmount = 1;
+		public void SetNativeSize() { }
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public string text { get; set; } = "";
+	}
+
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable = true;
+		public Graphic targetGraphic;
+	}
+
+	public class Button : Selectable
+	{
+		public class ButtonClickedEvent : Events.UnityEvent { }
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+	}
+
+	public class Toggle : Selectable
+	{
+		public class ToggleEvent : Events.UnityEvent<bool> { }
+		public Graphic graphic;
+		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		bool on = true;
+		// Setting a new value fires onValueChanged, as Unity does.
+		public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
+	}
+
+	public class CanvasScaler : UIBehaviour
+	{
+		public Vector2 referenceResolution = new Vector2(800, 600);
+	}
+
+	// Lists the active, enabled Images and Texts (raycastTarget) under this raycaster whose rectangle, seen through
+	// the canvas's camera, holds the screen point: the top-most (last in hierarchy order) first.
+	public class GraphicRaycaster : BaseRaycaster
+	{
+		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+		{
+			Host.UpdateCanvases();
+			Canvas canvas = GetComponentInParent<Canvas>();
+			Camera cam = canvas != null ? canvas.Cam : Camera.main;
+			if (cam == null || !gameObject.activeInHierarchy) return;
+			List<Graphic> hits = new List<Graphic>();
+			Collect(gameObject, eventData.position, cam, hits);
+			for (int i = hits.Count - 1; i >= 0; i--)
+				resultAppendList.Add(new RaycastResult { gameObject = hits[i].gameObject, module = this, depth = i, index = resultAppendList.Count, screenPosition = eventData.position });
+		}
+
+		static void Collect(GameObject g, Vector2 p, Camera cam, List<Graphic> hits)
+		{
+			if (!g.activeInHierarchy) return;
+			CanvasGroup group = g.GetComponent<CanvasGroup>();
+			if (group != null && group.enabled && !group.blocksRaycasts) return;
+			foreach (Graphic gr in g.GetComponents<Graphic>())
+				if (gr.enabled && gr.raycastTarget && (gr is Image || gr is Text) && Under(gr.transform as RectTransform, p, cam)) { hits.Add(gr); break; }
+			foreach (Transform c in g.transform.children.ToArray()) Collect(c.gameObject, p, cam, hits);
+		}
+
+		static bool Under(RectTransform rt, Vector2 p, Camera cam)
+		{
+			if (rt == null) return false;
+			Vector3 s = rt.lossyScale, c = rt.position;
+			Vector3 a = cam.WorldToScreenPoint(c - new Vector3(rt.sizeDelta.x * s.x, rt.sizeDelta.y * s.y) / 2);
+			Vector3 b = cam.WorldToScreenPoint(c + new Vector3(rt.sizeDelta.x * s.x, rt.sizeDelta.y * s.y) / 2);
+			return p.x >= Math.Min(a.x, b.x) && p.x <= Math.Max(a.x, b.x) && p.y >= Math.Min(a.y, b.y) && p.y <= Math.Max(a.y, b.y);
+		}
+	}
+}
