@@ -12,7 +12,8 @@ public class Cena
 {
 	public const int Toque = 8, Obstaculo = 9;
 	public GameMaster gm;
-	public GameObject timo, clarice, target, cam, canvas, hub, medieval, item, cadeado, passagem, chave, livroHub;
+	public GameObject timo, clarice, target, cam, canvas, hub, mundo, item, cadeado, passagem, chave;
+	public List<UnlockWorld> livrosHub = new List<UnlockWorld>();
 	public Button btMochila, btTimo, btClarice;
 	public List<GameObject> livros = new List<GameObject>();
 	public ChavesCountUI chavesUI;
@@ -98,12 +99,24 @@ public class Cena
 		pc.clarice = ehClarice;
 		pc.audioScript = p.AddComponent<PlayerAudio>();
 		pc.audioScript.source = p.AddComponent<AudioSource>();
-		var balao = Sprite("Balao", p, pos + new Vector3(0, 1, 0));
+		pc.audioScript.efeitos = Clips("efeito", 5);
+		pc.audioScript.passosPadrao = Clips("passo", 2);
+		var balao = Obj("Balao", p, pos + new Vector3(0, 1, 0));
 		pc.balaoTip = balao.AddComponent<BalaoTip>();
+		pc.balaoTip.balao = Sprite("Desenho", balao, balao.transform.position);
+		pc.balaoTip.spriteImg = pc.balaoTip.balao.GetComponent<SpriteRenderer>();
+		pc.balaoTip.balao.SetActive(false);
 		pc.balaoTip.enabled = false;
 		var mao = Obj("Mao", p, pos);
 		Obj("Chave_Anim", mao, pos);
 		return p;
+	}
+
+	public static List<AudioClip> Clips(string name, int n)
+	{
+		var l = new List<AudioClip>();
+		for (int i = 0; i < n; i++) l.Add(new AudioClip { name = name + i });
+		return l;
 	}
 
 	GameObject Mundo(string name, bool ativo)
@@ -125,9 +138,8 @@ public class Cena
 		var sound = g.AddComponent<SoundController>();
 		gm.events = events; gm.evntClick = click; gm.uiController = ui; gm.soundController = sound;
 		gm.worlds = new List<GameObject>(); gm.worldGO = new List<GameObject>();
-		gm.livrosAtivos = new List<bool> { true, false, false, false, false, true };
-		gm.worldNow = WORLD.Medieval;
 		click.mask = 1 << Toque;
+		click.clickItem = new AudioClip { name = "clickItem" };
 		click.uiObjectFollow = new List<Image>();
 		click.cantCatchItem = new Sprite(); click.onlyTimo = new Sprite();
 		click.canFollowPlayer = true;
@@ -142,8 +154,7 @@ public class Cena
 		foreach (var f in new[] { "medievalBGM", "dinossauroBGM", "detetiveBGM", "fantasiaBGM", "pirataBGM", "vanBGM" })
 			Set(sound, f, new AudioClip { name = f });
 		ui.sfxSourceUI = g.AddComponent<AudioSource>();
-		ui.sfxAudios = new List<AudioClip>();
-		for (int i = 0; i < 6; i++) ui.sfxAudios.Add(new AudioClip { name = "ui" + i });
+		ui.sfxAudios = Clips("ui", 6);
 
 		// alvo do toque
 		target = Obj("Target", null, new Vector3(-5, 0, 0), "playerTarget");
@@ -213,11 +224,13 @@ public class Cena
 		ui.livroNovo = UI("LivroNovo", canvas, new Vector2(860, -300), new Vector2(60, 60));
 		ui.livroNovo.SetActive(false);
 
+		btMochila = UI("BtMochila", canvas, new Vector2(860, -440), new Vector2(150, 150)).AddComponent<Button>();
+		btMochila.onClick.AddListener(ui.AtivaListaLivros);
 		var mundos = new List<GameObject>();
 		string[] nomes = { "Medieval", "Dinossauro", "Detetive", "Fantasia", "Piratas", "Van" };
 		for (int i = 0; i < 6; i++)
 		{
-			var m = Mundo(nomes[i], i == 0);
+			var m = Mundo(nomes[i], i == 5);
 			mundos.Add(m);
 			var chao = Obj("Chao", m, Vector3.zero, "ground", Toque);
 			Box(chao, 13, 7, true);
@@ -227,7 +240,7 @@ public class Cena
 			var button = bt.AddComponent<Button>();
 			button.targetGraphic = bt.GetComponent<Image>();
 			var uw = bt.AddComponent<UiWorldButton>();
-			uw.bt_PnLivros = button; uw.posWorld = pos.transform; uw.worldButton = (WORLD)i;
+			uw.bt_PnLivros = btMochila; uw.posWorld = pos.transform; uw.worldButton = (WORLD)i;
 			uw.newUnlocked = UI("Novo", bt, new Vector2(80, 100), new Vector2(40, 40));
 			uw.newUnlocked.SetActive(false);
 			var b = bt;
@@ -235,12 +248,10 @@ public class Cena
 			livros.Add(bt);
 			if (i == 5) ui.btHub = bt;
 		}
-		medieval = mundos[0]; hub = mundos[5];
+		mundo = mundos[4]; hub = mundos[5];
 		pnLivros.GetComponent<Image>().enabled = false;
 		pnLivros.SetActive(false);
 
-		btMochila = UI("BtMochila", canvas, new Vector2(860, -440), new Vector2(150, 150)).AddComponent<Button>();
-		btMochila.onClick.AddListener(ui.AtivaListaLivros);
 		Set(ui, "btMochila", btMochila.gameObject);
 		Set(ui, "imageBackpack", new List<Sprite> { new Sprite(), new Sprite() });
 		Set(ui, "nightTweenList", new List<GameObject>());
@@ -284,6 +295,7 @@ public class Cena
 		var sombra = UI("UI_MovingObject_Shadow", canvas, Vector2.zero, new Vector2(100, 100));
 		sombra.AddComponent<ShadowObjectUI>();
 		Obj("Particulas", sombra, Vector3.zero).AddComponent<ParticleSystem>();
+		sombra.SetActive(false);
 		Host.RegisterAsset("Prefebs/UI_MovingObject_Shadow", sombra);
 		var explode = Obj("ParticleSystemExplode", null, Vector3.zero);
 		explode.AddComponent<ParticleSystem>();
@@ -291,31 +303,57 @@ public class Cena
 		Host.RegisterAsset("Prefebs/Chave_Anim", Sprite("Chave_Anim", null, Vector3.zero));
 		Host.RegisterAsset("Materials/Sprite_Glow", new Material { name = "Sprite_Glow" });
 
-		// o mundo medieval: um item, um cadeado que segura uma passagem, e uma chave do outro lado
-		Muro(medieval, new Vector3(2.5f, 2.25f, 0), 0.5f, 2.5f);
-		Muro(medieval, new Vector3(2.5f, -2.25f, 0), 0.5f, 2.5f);
-		passagem = Obj("Passagem", medieval, new Vector3(2.5f, 0, 0));
+		// o hub: os livros que as chaves desbloqueiam, e a área que os ativa
+		var area = Obj("LivrosHub", hub, new Vector3(0, 2.5f, 0));
+		Box(area, 11, 2.5f, true);
+		var lh = area.AddComponent<LivrosHubUnlock>();
+		lh.unlockWorlds = livrosHub; lh.masksPassage = new List<GameObject>();
+		var masks = new List<Transform>();
+		Set(lh, "masksPosition", masks);
+		for (int i = 0; i < 5; i++)
+		{
+			var livro = Sprite("LivroHub" + i, hub, new Vector3(-4 + 2 * i, 3, 0), "livroWorld", Toque);
+			Box(livro, 1, 1, false).enabled = false;
+			livro.AddComponent<Animator>();
+			var uw = livro.AddComponent<UnlockWorld>();
+			Set(uw, "qntUnlockBook", i == 4 ? 0 : i == 3 ? 1 : i == 0 ? 5 : 3);
+			Set(uw, "worldLivro", i); Set(uw, "livrosHub", lh);
+			Set(uw, "dicaObj", Obj("Dica", livro, livro.transform.position));
+			uw.livroBP = Sprite("LivroBP", livro, livro.transform.position).GetComponent<SpriteRenderer>();
+			uw.centerPoint = Obj("Centro", hub, new Vector3(0, 1, 0)).transform;
+			livrosHub.Add(uw);
+			lh.masksPassage.Add(Obj("Mascara" + i, hub, new Vector3(-4 + 2 * i, -3, 0)));
+			masks.Add(Obj("MascaraAberta" + i, hub, new Vector3(-4 + 2 * i, -4, 0)).transform);
+		}
+
+		// o primeiro livro: um item, um cadeado que segura uma passagem, e uma chave do outro lado
+		Muro(mundo, new Vector3(2.5f, 2.25f, 0), 0.5f, 2.5f);
+		Muro(mundo, new Vector3(2.5f, -2.25f, 0), 0.5f, 2.5f);
+		passagem = Obj("Passagem", mundo, new Vector3(2.5f, 0, 0));
 		var bloco = Muro(passagem, new Vector3(2.5f, 0, 0), 0.5f, 2f);
 		var pt = passagem.AddComponent<PassagemTrigger>();
 		Set(pt, "blockPassage", bloco);
 		Set(pt, "moveBlockTo", Obj("MoveBlockTo", passagem, new Vector3(2.5f, 2, 0)).transform);
 		Set(pt, "disableAfterColision", new List<GameObject>());
+		pt.audioAbrindo = new AudioClip { name = "abrindo" }; pt.audioFechando = new AudioClip { name = "fechando" };
 
-		item = Sprite("Espada", medieval, new Vector3(-3, -2, 0), "dynamic", Toque);
+		item = Sprite("Espada", mundo, new Vector3(-3, -2, 0), "dynamic", Toque);
 		Box(item, 0.8f, 0.8f, false);
 		var cc = item.AddComponent<ChaveClass>();
-		cc.worldNow = WORLD.Medieval; cc.objAtivo = true;
+		cc.worldNow = WORLD.Piratas; cc.objAtivo = true;
 		item.AddComponent<ChavePosition>();
 
-		cadeado = Sprite("Cadeado", medieval, new Vector3(0, 2, 0), "cadeado", Toque);
+		cadeado = Sprite("Cadeado", mundo, new Vector3(0, 2, 0), "cadeado", Toque);
 		Box(cadeado, 1, 1, true);
 		Muro(cadeado, new Vector3(0, 2, 0), 0.6f, 0.6f);
 		var cad = cadeado.AddComponent<CadeadoClass>();
 		cad.perfectObject = item;
+		cad.itemEncaixado = new AudioClip { name = "encaixado" }; cad.itemDesencaixado = new AudioClip { name = "desencaixado" };
+		cad.chaveDesbloqueada = new AudioClip { name = "desbloqueada" };
 		cad.unlock = new List<GameObject> { passagem };
 		cad.anim = cadeado.AddComponent<Animator>();
 
-		chave = Sprite("ChaveLivro", medieval, new Vector3(5, 0, 0));
+		chave = Sprite("ChaveLivro", mundo, new Vector3(5, 0, 0));
 		Box(chave, 0.6f, 0.6f, true);
 		chave.AddComponent<ChaveLivro>();
 

@@ -76,11 +76,35 @@ namespace UnityEngine.EventSystems
 		{
 			Vector2 p = Input.mousePosition;
 			if (pointerId >= 0) { int i = Host.touches.FindIndex(t => t.fingerId == pointerId); if (i < 0) return false; p = Host.touches[i].position; }
+			return RaycastAll(p).Count > 0;
+		}
+
+		List<RaycastResult> RaycastAll(Vector2 p)
+		{
 			PointerEventData data = new PointerEventData(this) { position = p };
 			List<RaycastResult> results = new List<RaycastResult>();
 			foreach (Component c in Host.components.ToArray())
 				if (c is GraphicRaycaster r && !c.destroyed && r.isActiveAndEnabled) r.Raycast(data, results);
-			return results.Count > 0;
+			return results;
+		}
+
+		// The input module: a touch that begins and ends on the same enabled, interactable Button or Toggle clicks it.
+		UI.Selectable pressed;
+		void Update()
+		{
+			if (current != this || Input.touchCount == 0) return;
+			Touch t = Input.GetTouch(0);
+			if (t.phase != TouchPhase.Began && t.phase != TouchPhase.Ended) return;
+			List<RaycastResult> hits = RaycastAll(t.position);
+			UI.Selectable s = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<UI.Selectable>() : null;
+			if (s != null && !(s.enabled && s.interactable)) s = null;
+			if (t.phase == TouchPhase.Began) { pressed = s; return; }
+			if (s != null && s == pressed)
+			{
+				if (s is UI.Button b) b.onClick.Invoke();
+				else if (s is UI.Toggle g) g.isOn = !g.isOn;
+			}
+			pressed = null;
 		}
 	}
 
