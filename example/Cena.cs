@@ -18,6 +18,8 @@ public class Cena
 	public List<GameObject> livros = new List<GameObject>();
 	public ChavesCountUI chavesUI;
 	public UIController ui;
+	public Button btPause;
+	public AgeGatePopUp ageGate;
 
 	// builds the scene; `extra` adds to it before it starts (as a test scene would hold more objects)
 	public static Cena Monta(string prefs = null, Action<Cena> extra = null)
@@ -122,6 +124,7 @@ public class Cena
 	GameObject Mundo(string name, bool ativo)
 	{
 		var m = Obj(name, null, Vector3.zero);
+		m.AddComponent<AnalyticsInfos>();
 		m.SetActive(ativo);
 		gm.worlds.Add(m);
 		gm.worldGO.Add(m);
@@ -165,8 +168,7 @@ public class Cena
 		target.AddComponent<Animator>();
 
 		timo = Player("Timo", new Vector3(-5, 0, 0), false);
-		clarice = Player("Clarice", new Vector3(-5, 0, 0), true);
-		clarice.SetActive(false);
+		clarice = Player("Clarice", new Vector3(-5, 0, 0), true); // active at load: GameMaster hides her after the Starts
 		gm.playerTimo = timo; gm.playerClarice = clarice; gm.activatedPlayer = timo;
 		gm.chavesColetadas = new List<GameObject>(); gm.touchableGO = new List<GameObject>();
 
@@ -224,7 +226,8 @@ public class Cena
 		ui.livroNovo = UI("LivroNovo", canvas, new Vector2(860, -300), new Vector2(60, 60));
 		ui.livroNovo.SetActive(false);
 
-		btMochila = UI("BtMochila", canvas, new Vector2(860, -440), new Vector2(150, 150)).AddComponent<Button>();
+		// a mochila é o botão dos livros que não é um livro (tag BookUIChangeWorld sem UiWorldButton)
+		btMochila = UI("BtMochila", canvas, new Vector2(860, -440), new Vector2(150, 150), "BookUIChangeWorld").AddComponent<Button>();
 		btMochila.onClick.AddListener(ui.AtivaListaLivros);
 		var mundos = new List<GameObject>();
 		string[] nomes = { "Medieval", "Dinossauro", "Detetive", "Fantasia", "Piratas", "Van" };
@@ -282,6 +285,41 @@ public class Cena
 			toggles[i].graphic = UI("Check", t, Vector2.zero, new Vector2(100, 100)).GetComponent<Image>();
 		}
 		sound.musicToggle = toggles[0]; sound.sfxToggle = toggles[1];
+		sound.sourceSFX.AddRange(new[] { timo.GetComponent<AudioSource>(), clarice.GetComponent<AudioSource>(), ui.sfxSourceUI });
+
+		// os botões dos painéis: pausa; fechar (DesactvPainel não retoma o jogo: o botão chama também gm.resume, como CallPurchase faz)
+		Button Bt(string n, GameObject pai, Vector2 pos, params UnityEngine.Events.UnityAction[] calls)
+		{
+			var b = UI(n, pai, pos, new Vector2(120, 120)).AddComponent<Button>();
+			foreach (var f in calls) b.onClick.AddListener(f);
+			return b;
+		}
+		GameObject pnPause = painelMenu.transform.GetChild(0).gameObject, pnCompra = painelMenu.transform.GetChild(1).gameObject;
+		GameObject pnIdade = painelMenu.transform.GetChild(3).gameObject, pnSplash = painelMenu.transform.GetChild(4).gameObject;
+		btPause = Bt("BtPause", canvas, new Vector2(860, 440), () => ui.ActvePainel(0));
+		Bt("BtFechar", pnPause, new Vector2(430, 280), ui.DesactvPainel, gm.resume);
+		Bt("BtMaisJogos", pnPause, new Vector2(-200, -230), ui.MoreGamesButton);
+		Bt("BtLoja", pnPause, new Vector2(200, -230), () => ui.ActvePainel(1), () => ui.ActivePnCompra(0));
+		Bt("BtComprar", pnCompra, new Vector2(-200, -230), ui.BuyGame);
+		Bt("BtRestaurar", pnCompra, new Vector2(200, -230), ui.RestorePurchase);
+		Bt("BtFechar", pnCompra, new Vector2(430, 280), ui.DesactvPainel, gm.resume);
+
+		// o portão de idade: o problema por extenso, a resposta, os dígitos e o X (Cancel)
+		ageGate = pnIdade.AddComponent<AgeGatePopUp>();
+		ageGate.problemText = UI("Problema", pnIdade, new Vector2(0, 250), new Vector2(800, 100)).AddComponent<Text>();
+		ageGate.inputText = UI("Resposta", pnIdade, new Vector2(0, 120), new Vector2(600, 100)).AddComponent<Text>();
+		ageGate.defaultColor = Color.black; ageGate.rightColor = new Color(0, 1, 0, 1); ageGate.wrongColor = new Color(1, 0, 0, 1);
+		for (int i = 0; i < 10; i++) { int d = i; Bt("Bt" + i, pnIdade, new Vector2(-300 + 150 * (i % 5), -60 - 140 * (i / 5)), () => ageGate.KeyPress(d)); }
+		Bt("BtCancelar", pnIdade, new Vector2(430, 280), ageGate.Cancel);
+		ui.pnAgeRestriction = pnIdade;
+
+		// a tela de abertura (não mostrada no começo desta cena) e o seu botão de compra
+		var splash = pnSplash.AddComponent<SplashScreenScript>();
+		splash.praiaGO = UI("Praia", pnSplash, Vector2.zero, new Vector2(1000, 700));
+		splash.logoPraia = UI("LogoPraia", pnSplash, new Vector2(0, 150), new Vector2(600, 300)).GetComponent<Image>();
+		splash.btCompra = Bt("BtCompra", pnSplash, new Vector2(300, -250), () => ui.ActvePainel(1), () => ui.ActivePnCompra(0)).gameObject;
+		splash.activeGO = new List<GameObject> { Bt("BtJogar", pnSplash, new Vector2(-300, -250), ui.DesactvPainel).gameObject };
+		ui.splashScreen = splash;
 
 		// prefabs e materiais, como os assets do projeto
 		var mov = UI("UI_MovingObject", canvas, Vector2.zero, new Vector2(100, 100));

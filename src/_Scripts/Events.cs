@@ -289,8 +289,8 @@ public class Events : MonoBehaviour
         if (gm.worldNow == WORLD.Dinossauro)
             gm.worldGO[1].GetComponent<TutorialAcelerometer>().ActvPensamento();
             
-        painelTutorial.GetComponentInChildren<Text>().text = LanguageManager.GetWord((int)LanguageDatabase.GAME, tutorial);
         painelTutorial.SetActive(true);
+        painelTutorial.GetComponentInChildren<Text>().text = LanguageManager.GetWord((int)LanguageDatabase.GAME, tutorial);
 
         var prop = new NightTweenParams()
             .Property(NTPropType.rectTransformAnchoredPosition, Vector2.zero)

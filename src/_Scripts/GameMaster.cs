@@ -47,6 +47,7 @@ public class GameMaster : MonoBehaviour
     public static Vector2 staticBtMenorUI;
 
     private bool paused;
+    private bool playersSet;
     #endregion
 
     #region Methods
@@ -70,6 +71,12 @@ public class GameMaster : MonoBehaviour
 
     private void Update()
     {
+        //a cena carrega Timo e Clarice ativos (TargetMover_Touch guarda no Start os AILerp_Modify ativos): depois dos Starts, esconde o outro
+        if (!playersSet)
+        {
+            playersSet = true;
+            (activatedPlayer == playerClarice ? playerTimo : playerClarice).SetActive(false);
+        }
         if (!paused)
         {
             if (Resume != null)
@@ -134,7 +141,11 @@ public class GameMaster : MonoBehaviour
             if (AppPrefs.HasKey(npcs[i].name + "_posNPC_"))
             {
                 npcs[i].posLocal = AppPrefs.GetPosition(npcs[i].name + "_posNPC_");
-                npcs[i].Load();
+                //o Load faz o Init do npc, que so acha o SpriteRenderer com ele ativo: num mundo desligado, so a posicao
+                if (npcs[i].gameObject.activeInHierarchy)
+                    npcs[i].Load();
+                else
+                    npcs[i].transform.localPosition = npcs[i].posLocal;
             }
         }
 
@@ -155,6 +166,16 @@ public class GameMaster : MonoBehaviour
                 }
             }
         }
+
+        //chaves pegas (PlayerController.CatchChave): ficam fora do mundo (ChaveLivro.OnEnable olha chavesColetadas)
+        for (int i = 0; i < worlds.Count; i++)
+            foreach (ChaveLivro chave in worlds[i].GetComponentsInChildren<ChaveLivro>(true))
+                if (AppPrefs.GetInt(chave.name + "_chaveLivro_") == 1)
+                {
+                    chavesColetadas.Add(chave.gameObject);
+                    chave.gameObject.SetActive(false);
+                    getChaves++;
+                }
 
         //livros desbloqueados (UnlockWorld)
         for (int i = 0; i < livrosAtivos.Count; i++)

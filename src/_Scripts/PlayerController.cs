@@ -110,6 +110,7 @@ public class PlayerController : MonoBehaviour
             gm.getChaves++;
             gm.chavesColetadas.Add(chave);
             chave.SetActive(false);
+            AppPrefs.SetInt(chave.name + "_chaveLivro_", 1);
             gm.events.CatchChave();
         }
     }

@@ -19,10 +19,10 @@ namespace UnityEngine
 		public void Play()
 		{
 			if (clip == null) { Debug.Log("AudioSource.Play: no AudioClip is set on '" + name + "'"); return; }
-			playing = true; startedAt = Host.time;
+			playing = true; startedAt = Host.time; Host.Played.Add(clip);
 		}
 		public void Stop() => playing = false;
-		public void PlayOneShot(AudioClip clip) { if (clip == null) Debug.Log("PlayOneShot was called with a null AudioClip."); }
+		public void PlayOneShot(AudioClip clip) { if (clip == null) Debug.Log("PlayOneShot was called with a null AudioClip."); else Host.Played.Add(clip); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) => PlayOneShot(clip);
 	}
 }

@@ -14,6 +14,8 @@ namespace UnityEngine
 		public static Action<int> SceneLoader;
 		// Exceptions thrown by the scripts' messages and coroutines: logged and kept going, as Unity does.
 		public static readonly List<Exception> Errors = new List<Exception>();
+		// The clips the audio sources started (Play, PlayOneShot), in order: what would be heard.
+		public static readonly List<AudioClip> Played = new List<AudioClip>();
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
@@ -97,7 +99,7 @@ namespace UnityEngine
 			assets.Clear(); objects.Clear(); components.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pairs.Clear(); Physics2D.ignored.Clear();
 			started = inFrame = endPhase = false;
 			time = 0; deltaTime = 0; frameCount = 0; pendingScene = -1;
-			touches.Clear(); acceleration = Vector3.zero; Input.lastMouse = Vector3.zero;
+			touches.Clear(); acceleration = Vector3.zero; Input.lastMouse = Vector3.zero; Errors.Clear(); Played.Clear();
 		}
 
 		internal static void LoadScene(int index)
@@ -128,6 +130,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(Behaviour b)
 		{
+			if (started && b is Collider2D col && !col.enabledFlag) ExitNow(col);
 			if (!started || b.destroyed || !b.go.activeInHierarchy) return;
 			if (b.enabledFlag && !b.enabledCalled) { if (!b.awoken) { b.awoken = true; Send(b, "Awake"); } b.enabledCalled = true; Send(b, "OnEnable"); }
 			else if (!b.enabledFlag && b.enabledCalled) { b.enabledCalled = false; Send(b, "OnDisable"); }
@@ -445,10 +448,18 @@ namespace UnityEngine
 					if ((!a.isTrigger && !b.isTrigger) || a.go == b.go || Physics2D.ignored.Contains(Key(a, b)) || !a.Overlaps(b)) continue;
 					now[Key(a, b)] = new[] { a, b };
 				}
-			foreach (KeyValuePair<long, Collider2D[]> p in pairs) if (!now.ContainsKey(p.Key)) Message("OnTriggerExit2D", p.Value[0], p.Value[1]);
-			foreach (KeyValuePair<long, Collider2D[]> p in now) if (!pairs.ContainsKey(p.Key)) Message("OnTriggerEnter2D", p.Value[0], p.Value[1]);
-			foreach (KeyValuePair<long, Collider2D[]> p in now) if (pairs.ContainsKey(p.Key)) Message("OnTriggerStay2D", p.Value[0], p.Value[1]);
+			Dictionary<long, Collider2D[]> old = pairs;
 			pairs = now;
+			foreach (KeyValuePair<long, Collider2D[]> p in old) if (!now.ContainsKey(p.Key)) Message("OnTriggerExit2D", p.Value[0], p.Value[1]);
+			foreach (KeyValuePair<long, Collider2D[]> p in new List<KeyValuePair<long, Collider2D[]>>(now)) if (!old.ContainsKey(p.Key) && now.ContainsKey(p.Key)) Message("OnTriggerEnter2D", p.Value[0], p.Value[1]);
+			foreach (KeyValuePair<long, Collider2D[]> p in new List<KeyValuePair<long, Collider2D[]>>(now)) if (old.ContainsKey(p.Key) && now.ContainsKey(p.Key)) Message("OnTriggerStay2D", p.Value[0], p.Value[1]);
+		}
+
+		// A collider disabled during play gets its trigger exits at once, inside the disabling call (Physics2D.callbacksOnDisable), as Unity does.
+		static void ExitNow(Collider2D col)
+		{
+			foreach (KeyValuePair<long, Collider2D[]> p in new List<KeyValuePair<long, Collider2D[]>>(pairs))
+				if ((p.Value[0] == col || p.Value[1] == col) && pairs.Remove(p.Key)) Message("OnTriggerExit2D", p.Value[0], p.Value[1]);
 		}
 
 		internal static long Key(Collider2D a, Collider2D b) => a.id < b.id ? ((long)a.id << 32) | (uint)b.id : ((long)b.id << 32) | (uint)a.id;

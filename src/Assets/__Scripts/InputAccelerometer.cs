@@ -3,17 +3,14 @@ using UnityEngine;
 //Objeto que rola de lado conforme a inclinacao do aparelho (acelerometro)
 public class InputAccelerometer : MonoBehaviour
 {
-    public Vector2 limit = new Vector2(-10, 10);/*quanto o objeto pode se afastar (x para a esquerda, y para a direita) do ponto onde foi ativado*/
+    public Vector2 limit = new Vector2(-10, 10);/*posicao local (x) minima e maxima: x o limite da esquerda, y o da direita*/
     public Vector3 tilt;/*inclinacao lida do aparelho*/
     public float maxRotation = 0.15f, minRotation = -0.15f;/*inclinacao em x que o aparelho precisa passar para o objeto se mexer*/
     public float speed = 4f;
     public bool rotationCadeado;/*gira 90 graus ao encaixar no cadeado (CadeadoClass)*/
 
-    Vector3 posIni;
-
     void OnEnable()
     {
-        posIni = transform.localPosition;
         GameMaster.Instance.Resume += Resume;
     }
 
@@ -33,7 +30,7 @@ public class InputAccelerometer : MonoBehaviour
         if (tilt.x > maxRotation || tilt.x < minRotation)
         {
             Vector3 pos = transform.localPosition;
-            pos.x = Mathf.Clamp(pos.x + tilt.x * speed * Time.deltaTime, posIni.x + limit.x, posIni.x + limit.y);
+            pos.x = Mathf.Clamp(pos.x + tilt.x * speed * Time.deltaTime, limit.x, limit.y);
             transform.localPosition = pos;
         }
     }

@@ -433,7 +433,7 @@ public class CadeadoClass : MonoBehaviour {
             }
             else if (npc.GetComponent<cavaleiroNPC>())
             {
-                StartCoroutine(npc.GetComponent<npcController>().ActiveNPC(npcDirection));
+                StartCoroutine(npc.GetComponent<cavaleiroNPC>().ActiveNPC(npcDirection));
             }
             forNPC = false;
         }

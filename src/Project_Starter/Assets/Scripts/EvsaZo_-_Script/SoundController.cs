@@ -46,13 +46,13 @@ public class SoundController : MonoBehaviour {
         musicToggleCurrentState = musicToggleInitialState;
         sfxToggleCurrentState = sfxToggleInitialState;
 
+        musicToggle.onValueChanged.AddListener(OnMusicToggle);
+        sfxToggle.onValueChanged.AddListener(OnSFXToggle);
+
         musicToggle.isOn = musicToggleInitialState;
         sfxToggle.isOn = sfxToggleInitialState;
 
         musicToggle.graphic.gameObject.SetActive(musicToggle.isOn);
-
-        musicToggle.onValueChanged.AddListener(OnMusicToggle);
-        sfxToggle.onValueChanged.AddListener(OnSFXToggle);
 
         SetState(GameMaster.Instance.worldNow);
     }

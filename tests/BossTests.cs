@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using Pathfinding;
+using UnityEngine;
+using Xunit;
+
+public class BossTests
+{
+	// frames until cond (at most max seconds); anima plays what the animator controller would
+	static bool Ate(Func<bool> cond, float max, Action anima = null)
+	{
+		for (float t = 0; t < max && !cond(); t += 1 / 30f) { Host.Frame(); anima?.Invoke(); }
+		return cond();
+	}
+	static GameObject O(GameObject p, float x, float y, string n = "P") => Cena.Obj(n, p, new Vector3(x, y, 0));
+	static Transform T(GameObject p, float x, float y) => O(p, x, y).transform;
+	static void Toca(Cena c, Component o) => Program.Tap(c.gm.cam.WorldToScreenPoint(o.transform.position));
+	static void S(object o, params object[] kv) { for (int i = 0; i < kv.Length; i += 2) Cena.Set(o, (string)kv[i], kv[i + 1]); }
+	static GameObject Andador(string n, GameObject m, float x, string tag, float speed)
+	{
+		var go = Cena.Sprite(n, m, new Vector3(x, 0, 0), tag);
+		go.AddComponent<Seeker>(); go.AddComponent<AILerp_Modify>().speed = speed; go.AddComponent<AIDestinationSetter>(); go.AddComponent<Animator>();
+		return go;
+	}
+	static GameObject Item(GameObject p, Vector3 pos, WORLD w)
+	{
+		var i = Cena.Sprite("Item", p, pos, "dynamic", Cena.Toque);
+		Cena.Box(i, 0.6f, 0.6f, false);
+		i.AddComponent<ChaveClass>().worldNow = w; i.AddComponent<ChavePosition>();
+		return i;
+	}
+
+	class Med { public BossMedievalTrigger bt; public BossMedieval bm; public ClariceAI ai; public List<GameObject> vasos = new List<GameObject>(); }
+
+	// the medieval arena: floor button, gate, Clarice, the boss with its waypoints and vases, the trigger
+	static Med Medieval(Cena c)
+	{
+		var a = new Med();
+		var m = c.gm.worlds[0];
+		m.SetActive(true); c.hub.SetActive(false); c.gm.worldNow = WORLD.Medieval;
+		Cena.UI("BT_Pers_Clarice", c.btClarice.gameObject, Vector2.zero, new Vector2(99, 99)).SetActive(false);
+		var botao = O(m, -4, -3);
+		O(botao, -4, -3); Cena.Box(botao, 1, 1, true);
+		botao.AddComponent<Animator>(); botao.AddComponent<FocusPoint>(); botao.AddComponent<CadeadoClass>();
+		var vision = O(m, 5, 3, "BlockVision"); vision.AddComponent<BlockAreaTrigger>();
+		var portao = O(m, -6, 0, "PortaoBoss");
+		S(portao.AddComponent<PassagemTrigger>(), "blockPassage", Cena.Muro(portao, new Vector3(-6, 0, 0), 0.6f, 2f), "moveBlockTo", T(portao, -6, 2.5f));
+		var way = new List<Transform> { T(m, 3, 2.5f), T(m, 3, -2.5f), T(m, -2, -2.5f), T(m, -2, 2.5f) };
+		var cl = Andador("ClariceAI", m, 6, "Untagged", 2.6f);
+		cl.GetComponent<SpriteRenderer>().enabled = false;
+		var col = cl.AddComponent<CircleCollider2D>(); col.radius = 0.4f; col.isTrigger = true;
+		a.ai = cl.AddComponent<ClariceAI>();
+		a.ai.waypoints = way; a.ai.defaultWaypoint = T(m, 1, 0); a.ai.portao = portao; a.ai.coliderStatus = true;
+		a.ai.desactive = O(m, -6, -3); (a.ai.triggerCamera = O(m, 0, 0)).SetActive(false);
+		cl.SetActive(false);
+		var boss = Andador("BossMedieval", m, 4, "boss", 3);
+		Cena.Box(boss, 1, 1, true);
+		a.bm = boss.AddComponent<BossMedieval>();
+		a.bm.waypoints = way; a.bm.deathWaypoint = T(m, 1, 1); a.bm.bossClassClarice = a.ai; a.bm.vasos = a.vasos;
+		S(a.bm, "aiDestinationClarissePos", cl.GetComponent<AIDestinationSetter>());
+		for (int i = 0; i < 3; i++)
+		{
+			var v = O(m, -4, 2.5f - 2.5f * i);
+			v.AddComponent<Animator>(); Item(v, v.transform.position, WORLD.Medieval);
+			v.SetActive(false); a.vasos.Add(v);
+		}
+		boss.SetActive(false);
+		var tr = O(m, -4, 0);
+		Cena.Box(tr, 1, 3, true);
+		a.bt = a.ai.bossMedievalTrigger = tr.AddComponent<BossMedievalTrigger>();
+		a.bt.bossMedieval = boss; a.bt.portao = portao; a.bt.clariceAI = cl; a.bt.botãoBoss = botao; a.bt.blockVision = vision;
+		return a;
+	}
+
+	[Fact]
+	public void MedievalFightFromTheCageToClaricesVictory()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		Med a = null;
+		var c = Cena.Monta(prefs, x => a = Medieval(x));
+		Host.Run(2.5f);
+		var bloco = a.ai.portao.GetComponentInChildren<BoxCollider2D>();
+		var timo = c.timo.GetComponent<PlayerController>();
+		a.ai.portao.GetComponent<PassagemTrigger>().MoveBlock(); Host.Run(1.5f); // the gate was open
+		a.bt.AtivaBoss(); // the scene's wiring, as Timo steps into the arena
+		Host.Run(5.5f);
+		Assert.True(bloco.enabled && timo.presoGrade && a.bm.gameObject.activeSelf);
+		Assert.False(c.target.activeSelf || a.bt.gameObject.activeSelf);
+		Assert.True(Ate(() => a.ai.gameObject.activeSelf, 10)); // the boss reached the cage: Clarice comes
+		var an = a.ai.GetComponent<Animator>();
+		an.Play("Chegada", 0); Host.Run(1); an.Play("Idle", 0);
+		Assert.True(Ate(() => a.bm.health == 3, 15));
+		var lerp = a.bm.GetComponent<AILerp_Modify>(); var lc = a.ai.GetComponent<AILerp_Modify>();
+		for (int i = 0; i < 3; i++)
+		{
+			// a vase thrown where the boss is heading, a point Clarice has passed
+			Assert.True(Ate(() => a.bm.stateAtual == StateBoss.Move && a.vasos[i].activeSelf && lerp.remainingDistance > 3
+				&& lerp.remainingDistance < 99 && Vector2.Distance(lerp.destination, lc.destination) > 1, 20));
+			Program.Drag(c.gm.cam.WorldToScreenPoint(a.vasos[i].transform.position), c.gm.cam.WorldToScreenPoint(lerp.destination));
+			Assert.True(Ate(() => a.bm.health == 2 - i, 15));
+		}
+		Action vitoria = () => an.Play(an.GetBool("vitoria") ? "Vitoria" : "Idle", 0); // Clarice's animator
+		Assert.True(Ate(() => !a.bm.gameObject.activeSelf, 20, vitoria));
+		Assert.True(Vector2.Distance(a.bm.transform.position, a.bm.deathWaypoint.position) < 0.3f);
+		Assert.True(Ate(() => !a.ai.gameObject.activeSelf, 20, vitoria));
+		Assert.True(c.canvas.transform.Find("PainelTutorial").gameObject.activeSelf);
+		Assert.False(timo.presoGrade || timo.anim.GetBool("cantMove"));
+		Assert.True(c.target.activeSelf && c.btClarice.transform.Find("BT_Pers_Clarice").gameObject.activeSelf);
+		Host.Run(1.5f);
+		Assert.True(AppPrefs.GetInt("_clarice_") == 1 && !bloco.enabled && Host.Errors.Count == 0);
+		Cena.Monta(prefs, x => a = Medieval(x)); // next start: no fight
+		Host.Run(1);
+		Assert.False(a.bt.gameObject.activeSelf || a.ai.desactive.activeSelf);
+		Assert.Empty(Host.Errors);
+		System.IO.File.Delete(prefs);
+	}
+
+	[Fact]
+	public void MedievalBossIsHitOnlyWhenClariceCanFight()
+	{
+		Med a = null;
+		Cena.Monta(extra: x => a = Medieval(x));
+		Host.Run(2.5f);
+		a.ai.bmClass = a.bm; a.ai.stateAtual = a.bm.stateAtual = StateBoss.Move; // mid-fight: the boss chases Clarice
+		a.ai.gameObject.SetActive(true); a.bm.gameObject.SetActive(true);
+		Host.Run(0.5f);
+		var col = a.bm.GetComponent<BoxCollider2D>();
+		var vaso = a.vasos[0].transform.GetChild(0);
+		Assert.True(col.enabled && !a.bm.invicible && a.vasos[0].activeSelf);
+		vaso.position = a.ai.transform.position; Host.Run(0.2f); // a vase on Clarice: the boss can't be hit for 4 s
+		Assert.True(!a.ai.coliderStatus && a.bm.invicible && !col.enabled);
+		Assert.True(Ate(() => col.enabled, 4.5f) && !a.bm.invicible);
+		vaso.position = a.bm.transform.position; Host.Frame(); Host.Frame(); // on the boss it stuns it: Clarice runs at it
+		Assert.Equal((StateBoss.Hit, StateBoss.Atk, 4, false), (a.bm.stateAtual, a.ai.stateAtual, a.bm.health, a.vasos[0].activeSelf));
+		Assert.True(Ate(() => a.bm.health == 3, 10)); // her blow: a life less, invincible until she is back on her way
+		Assert.True(a.bm.invicible && !col.enabled && a.bm.GetComponent<Animator>().GetBool("hit"));
+		Assert.True(Ate(() => a.bm.stateAtual == StateBoss.Move, 10));
+		Host.Frame();
+		Assert.True(col.enabled && !a.bm.invicible && a.vasos[1].activeSelf);
+		Assert.Empty(Host.Errors);
+	}
+
+	// the pirate arena: the boss, its cannons, marks, ball, medallion, bridge; two levers and their statues, the statue
+	// `comObjeto` (0 left, 1 right) holding its object
+	static BossPirata Pirata(Cena c, int comObjeto)
+	{
+		var m = c.mundo;
+		m.SetActive(true); c.hub.SetActive(false); c.gm.worldNow = WORLD.Piratas;
+		var boss = Cena.Sprite("BossPirata", m, new Vector3(0.5f, 0, 0), "boss");
+		Cena.Box(boss, 1, 1, false);
+		boss.AddComponent<Animator>(); boss.AddComponent<DesequilibraPlayerPirata>();
+		var p = boss.AddComponent<BossPirata>();
+		p.health = 2; p.speed = 1; p.timeWaitBetweenShots = 6; p.pirataTrigger = new List<BossPirataTrigger>(); p.alavanca_Boss = new List<Alavanca_BossPirata>();
+		p.canhaoEsquerdo = T(m, -0.3f, -0.8f); p.canhaoDireito = T(m, 1.3f, -0.8f);
+		for (int i = 0; i < 5; i++) { p.posTiro.Add(T(m, 1.5f * i - 4, -3)); p.posMarca.Add(T(m, 1.5f * i - 4, -3.3f)); }
+		var bola = O(null, 0, 0, "BolaTiro");
+		var cc = bola.AddComponent<CircleCollider2D>(); cc.radius = 0.25f; cc.isTrigger = true;
+		bola.AddComponent<BolaTiro>().speed = 1;
+		var marca = O(null, 0, 0, "MarcaTiro"); marca.AddComponent<Animator>();
+		Host.RegisterAsset("Prefebs/BolaTiro", bola); Host.RegisterAsset("Prefebs/MarcaTiro", marca);
+		S(p, "prefebBolaCanhao", bola, "prefebMarcaTiro", marca);
+		p.fumacas = new List<Animator> { O(boss, 0, 1).AddComponent<Animator>() };
+		p.medalhaoChave = Cena.Sprite("Medalhao", m, new Vector3(-3, 0.5f, 0));
+		p.medalhaoChave.AddComponent<ChaveLivro>().enabled = false; p.medalhaoChave.SetActive(false);
+		boss.SetActive(false);
+		var ponte = O(m, 0.5f, -3);
+		for (int k = 0; k < 2; k++)
+		{
+			float y = 2 * k - 1;
+			var est = O(m, -1.5f, 2.5f * y);
+			O(est, -1.5f, 2.5f * y); Cena.Box(est, 1, 1, true);
+			est.AddComponent<CadeadoClass>().perfectObject = Item(m, k == comObjeto ? est.transform.position : new Vector3(-4, 3 * y, 0), WORLD.Piratas);
+			var lv = Cena.Sprite(k == 0 ? "Alavanca_pirata_Esquerda" : "Alavanca_pirata_Direita", m, new Vector3(-5, 4 * k - 1.5f, 0), "cadeado", Cena.Toque);
+			Cena.Box(lv, 0.8f, 0.8f, true);
+			lv.AddComponent<FocusPoint>().time = 1;
+			var al = lv.AddComponent<Alavanca_BossPirata>();
+			p.alavanca_Boss.Add(al);
+			al.estatuaMove = est; al.distMin = 2;
+			al.pointsToMove = new List<GameObject> { O(m, -1.5f, 1.2f * y), O(m, -1.5f, 2.5f * y) };
+			al.pointsToMove[0].transform.eulerAngles = new Vector3(0, 0, 30); // also the lever's angles
+			S(al, "alavancaToRotate", al.pointsToMove, "alavanca", O(lv, -5, 0), "nghtTween", new List<GameObject>(), "timeMove", 1f, "bossPirata", boss);
+			var tg = lv.AddComponent<BossPirataTrigger>();
+			tg.enabled = false; tg.bossPirata = boss; tg.ponte = ponte; tg.maxCameraPos = new Vector3(0, 1, -10);
+			p.pirataTrigger.Add(tg);
+		}
+		S(p.alavanca_Boss[0], "otherAlavancaEstatua", p.alavanca_Boss[1].gameObject); S(p.alavanca_Boss[1], "otherAlavancaEstatua", p.alavanca_Boss[0].gameObject);
+		return p;
+	}
+
+	// a volley as the boss's animator plays it ("prepara", its event PreparaTiro, the mark, the shot at `lado`); then the
+	// ball is sent back at the boss (no script of the project does it: the host does)
+	static void Volley(BossPirata p, int lado)
+	{
+		var an = p.GetComponent<Animator>();
+		Assert.True(Ate(() => an.GetBool("preparaEsquerdo") || an.GetBool("preparaDireito"), 8));
+		string s = an.GetBool("preparaEsquerdo") ? "Esquerdo" : "Direito";
+		Assert.Equal(lado < 3, s == "Esquerdo");
+		an.ResetTrigger("prepara" + s); an.Play("prepara" + s, 0);
+		p.PreparaTiro();
+		Assert.True(Ate(() => an.GetBool("tiro" + s), 3));
+		an.ResetTrigger("tiro" + s); an.Play("idle_costas", 0);
+		Assert.Equal(p.posMarca[lado].position, p.marcaTiro.transform.position);
+		var bola = p.bolaCanhao.GetComponent<BolaTiro>();
+		Host.Run(1.1f);
+		Assert.Equal(p.posTiro[lado].position, bola.transform.position);
+		int vida = p.health;
+		bola.rebateu = true; bola.MoveDirection(p.gameObject);
+		Assert.True(Ate(() => p.health == vida - 1, 1.5f) && !bola.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void PirateFightFromTheLeverToTheMedallion()
+	{
+		BossPirata p = null;
+		var c = Cena.Monta(extra: x => p = Pirata(x, 1));
+		Host.Run(2.5f);
+		var al = p.alavanca_Boss[1]; var tg = p.pirataTrigger[1];
+		Toca(c, al); // too far: Timo walks up to it
+		Host.Run(1.5f);
+		Assert.Equal(0, al.point);
+		Toca(c, al); Toca(c, al); // near: the statue goes to its next point, once while it moves, the lever turns
+		Host.Run(1.2f);
+		Assert.Equal((al.pointsToMove[0].transform.position, 1), (al.estatuaMove.transform.position, al.point));
+		Assert.Equal(30, al.transform.GetChild(0).eulerAngles.z, 1);
+		Assert.True(tg.enabled && !p.alavanca_Boss[0].GetComponent<FocusPoint>().enabled); // its statue holds its object
+		Assert.True(Ate(() => p.gameObject.activeSelf && !tg.ponte.activeSelf, 4));
+		p.GetComponent<Animator>().Play("idle_costas", 0); // its entrance ends
+		Volley(p, 1); // first at the side of the statue without its object
+		Assert.Equal(tg.maxCameraPos, c.gm.boundCamera.maxCameraPos);
+		Assert.True(Ate(() => c.target.activeSelf && !c.gm.evntClick.blockClick, 3)); // the player plays again
+		Volley(p, 2); // then at the statue holding its object, at its lever's first point
+		Assert.True(Ate(() => !p.gameObject.activeSelf, 3));
+		Assert.True(p.medalhaoChave.activeSelf && p.medalhaoChave.GetComponent<ChaveLivro>().enabled);
+		Assert.Empty(Host.Errors);
+	}
+
+	// first at the side of the statue without its object (left 1, right 4), then at the one holding it, by its lever's
+	// point (left: 0 → 1, 1 → 3; right: 0 → 4, 1 → 2)
+	[Theory]
+	[InlineData(0, 1, 4, 3)]
+	[InlineData(0, 0, 4, 1)]
+	[InlineData(1, 0, 1, 4)]
+	public void PirateBossAimsByTheStatues(int comObjeto, int ponto, int primeiro, int segundo)
+	{
+		BossPirata p = null;
+		Cena.Monta(extra: x => p = Pirata(x, comObjeto));
+		Host.Run(2.5f);
+		p.alavanca_Boss[comObjeto].point = ponto;
+		p.health = 3; p.shotFire = false; p.gameObject.SetActive(true);
+		p.GetComponent<Animator>().Play("idle_costas", 0);
+		Volley(p, primeiro);
+		Volley(p, segundo);
+		Assert.Empty(Host.Errors);
+	}
+
+	// the chance grows with the hits, counted up to qntHitLimit: none without hits, sure at 4 * 24 + 4 = 100
+	[Theory]
+	[InlineData(0, 5, false)]
+	[InlineData(30, 24, true)]
+	public void StaggerChanceGrowsWithHitsUpToItsLimit(int hits, int limite, bool cambaleia)
+	{
+		BossPirata p = null;
+		var c = Cena.Monta(extra: x => p = Pirata(x, 0));
+		Host.Run(2.5f);
+		var d = p.GetComponent<DesequilibraPlayerPirata>();
+		d.qntHit = hits; d.qntHitLimit = limite;
+		p.stateAtual = StateBoss.Null; p.start = true; p.gameObject.SetActive(true); // the fight is on
+		var lerp = c.timo.GetComponent<AILerp_Modify>(); var anim = c.timo.GetComponent<PlayerController>().anim;
+		Assert.Equal(cambaleia, Ate(() => !lerp.canMove, 6));
+		Assert.Equal(Math.Min(hits, limite), d.qntHit);
+		Assert.Equal(cambaleia, anim.GetBool("accelerometer") && anim.GetBool("cantMove") && !c.target.activeSelf);
+		Assert.True(Ate(() => lerp.canMove, 4.5f)); // control comes back
+		Assert.True(c.target.activeSelf && c.gm.mainCanvasGraphicRaycast.enabled && !anim.GetBool("cantMove") && Host.Errors.Count == 0);
+	}
+}
