@@ -369,6 +369,7 @@ public class Cena
 		Muro(mundo, new Vector3(2.5f, -2.25f, 0), 0.5f, 2.5f);
 		passagem = Obj("Passagem", mundo, new Vector3(2.5f, 0, 0));
 		var bloco = Muro(passagem, new Vector3(2.5f, 0, 0), 0.5f, 2f);
+		bloco.AddComponent<DynamicGridObstacle>();
 		var pt = passagem.AddComponent<PassagemTrigger>();
 		Set(pt, "blockPassage", bloco);
 		Set(pt, "moveBlockTo", Obj("MoveBlockTo", passagem, new Vector3(2.5f, 2, 0)).transform);
@@ -397,7 +398,7 @@ public class Cena
 
 		// A* sobre os mundos
 		var astar = new GameObject("A*").AddComponent<AstarPath>();
-		astar.center = Vector3.zero; astar.width = 40; astar.depth = 20; astar.nodeSize = 0.5f;
+		astar.center = Vector3.zero; astar.width = 26; astar.depth = 14; astar.nodeSize = 0.5f;
 		astar.obstacleLayers = 1 << Obstaculo;
 	}
 

@@ -78,12 +78,11 @@ public class NpcTests : IDisposable
 		Assert.True(Andando);
 		Vector2 a = npcGO.transform.position; Host.Frame(); Vector2 d = (Vector2)npcGO.transform.position - a;
 		Assert.Equal(Mathf.Atan2(d.y, d.x) * 180 / Mathf.PI + 180, npc.anim.GetFloat("direction"), 1);
-		c.ui.ActvePainel((int)PainelStatus.Pause);
-		Host.Frame();
+		Program.Tap(Tela(c.btPause.transform.position));
 		a = npcGO.transform.position; Host.Run(1);
 		Assert.Equal(a, (Vector2)npcGO.transform.position);
 		Assert.Equal(0, npc.anim.speed);
-		c.gm.resume();
+		Program.Tap(Tela(GameObject.Find("BtFechar").transform.position));
 		Host.Run(6);
 		Assert.Equal(Spot, npcGO.transform.position);
 		Assert.False(Andando);
