@@ -89,15 +89,23 @@ public class NpcTests : IDisposable
 		Assert.Equal(Spot, AppPrefs.GetPosition("Coelho_posNPC_"));
 	}
 
-	[Fact]
-	public void NpcTalksWhileItsHintShows()
+	// npcController (the caged rabbit, its hint on its padlock) and baseNPC (tapped itself)
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void NpcTalksWhileItsHintShows(bool coelho)
 	{
-		Monta(Coelho);
-		Tap(cad.transform.position);
+		Animator anim = null; Vector3 toque = Meio;
+		Monta(x =>
+		{
+			if (coelho) { Coelho(x); anim = npc.anim; }
+			else { var n = Bicho<baseNPC>(x, "Coruja", new Vector3(3, -2, 0)); anim = n.anim; toque = n.transform.position; }
+		});
+		Tap(toque);
 		Host.Frame();
-		Assert.True(balao.enabled && npc.anim.GetBool("talk"));
+		Assert.True(balao.enabled && anim.GetBool("talk"));
 		Host.Run(3.5f);
-		Assert.False(balao.enabled || npc.anim.GetBool("talk"));
+		Assert.False(balao.enabled || anim.GetBool("talk"));
 	}
 
 	[Fact]
@@ -196,18 +204,6 @@ public class NpcTests : IDisposable
 		var n = go.AddComponent<T>();
 		n.anim = Corpo(go, out balao); n.cadeadoClass = cad; n.tips = Dica(go, balao);
 		return n;
-	}
-
-	[Fact]
-	public void BaseNpcTalksWhileTheBalloonShows()
-	{
-		baseNPC n = null;
-		Monta(x => n = Bicho<baseNPC>(x, "Coruja", new Vector3(3, -2, 0)));
-		Tap(n.transform.position);
-		Host.Frame();
-		Assert.True(balao.enabled && n.anim.GetBool("talk"));
-		Host.Run(3.5f);
-		Assert.False(balao.enabled || n.anim.GetBool("talk"));
 	}
 
 	[Fact]
