@@ -21,18 +21,25 @@ public class Cena
 	public Button btPause;
 	public AgeGatePopUp ageGate;
 
+	public static Cena Atual; // the scene loaded now (SceneManager.LoadScene builds it again)
+
 	// builds the scene; `extra` adds to it before it starts (as a test scene would hold more objects)
 	public static Cena Monta(string prefs = null, Action<Cena> extra = null)
 	{
 		Host.Clear();
 		PlayerPrefs.FilePath = prefs;
 		Screen.width = 1920; Screen.height = 1080;
-		var c = new Cena();
-		c.Constroi();
-		extra?.Invoke(c);
+		Host.SceneLoader = i => Carrega(extra);
+		Carrega(extra);
 		Host.StartScene();
-		Host.SceneLoader = i => Monta(prefs, extra);
-		return c;
+		return Atual;
+	}
+
+	static void Carrega(Action<Cena> extra)
+	{
+		Atual = new Cena();
+		Atual.Constroi();
+		extra?.Invoke(Atual);
 	}
 
 	public static GameObject Obj(string name, GameObject parent, Vector3 pos, string tag = "Untagged", int layer = 0)

@@ -9,9 +9,9 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		var cena = Cena.Monta(args.Length > 0 ? args[0] : "timo.prefs");
+		Cena.Monta(args.Length > 0 ? args[0] : "timo.prefs");
 		Host.Run(2.5f);
-		Console.WriteLine(Tela(cena));
+		Console.WriteLine(Tela(Cena.Atual));
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -25,7 +25,7 @@ public static class Program
 				case "wait": Host.Run(F(1)); break;
 				default: Console.WriteLine("? tap X Y | drag X1 Y1 X2 Y2 | wait SECONDS"); continue;
 			}
-			Console.WriteLine(Tela(cena));
+			Console.WriteLine(Tela(Cena.Atual));
 		}
 	}
 
