@@ -327,6 +327,40 @@ public class Cena
 		splash.btCompra = Bt("BtCompra", pnSplash, new Vector2(300, -250), () => ui.ActvePainel(1), () => ui.ActivePnCompra(0)).gameObject;
 		splash.activeGO = new List<GameObject> { Bt("BtJogar", pnSplash, new Vector2(-300, -250), ui.DesactvPainel).gameObject };
 		ui.splashScreen = splash;
+		pnSplash.AddComponent<CanvasGroup>();
+
+		// o fim do jogo (Events.StartEndGameCG): lugares no hub, a conversa, os créditos e o fim, cada um um CanvasGroup
+		var fim = new GameObject("EndGameRefs").AddComponent<EndGameRefs>();
+		Set(events, "endGameRefs", fim);
+		fim.splashScreenScript = splash;
+		fim.logoPraia = UI("LogoNorvaro", pnSplash, new Vector2(0, 400), new Vector2(400, 150));
+		fim.txtIniciaGame = UI("TxtIniciaGame", pnSplash, new Vector2(0, -400), new Vector2(600, 100));
+		fim.posTimo = Obj("PosTimoFim", hub, new Vector3(-1, 0, 0));
+		fim.posClarice = Obj("PosClariceFim", hub, new Vector3(1, 0, 0));
+		fim.cameraFocus = Obj("CameraFim", hub, new Vector3(0, 0.5f, 0));
+		fim.canvasWorldHUB = Obj("CanvasWorldHUB", hub, new Vector3(0, 3, 0));
+		CanvasGroup Grupo(string n, GameObject pai, float alpha, bool ativo = true)
+		{
+			var cg = UI(n, pai, Vector2.zero, new Vector2(1920, 1080)).AddComponent<CanvasGroup>();
+			cg.alpha = alpha; cg.gameObject.SetActive(ativo);
+			return cg;
+		}
+		fim.pnEndGame = Grupo("PnEndGame", canvas, 0, false);
+		Image Img(string n, float x, Sprite s, float alpha) { var im = UI(n, fim.pnEndGame.gameObject, new Vector2(x, 0), new Vector2(500, 700)).GetComponent<Image>(); im.sprite = s; im.color = new Color(1, 1, 1, alpha); return im; }
+		fim.timoEndSprite = new List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
+		fim.clariceEndSprite = new List<Sprite> { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+		fim.timoImg0 = Img("Timo0", -400, fim.timoEndSprite[0], 1); fim.timoImg1 = Img("Timo1", -400, fim.timoEndSprite[1], 0);
+		fim.clariceImg0 = Img("Clarice0", 400, fim.clariceEndSprite[0], 1); fim.clariceImg1 = Img("Clarice1", 400, fim.clariceEndSprite[1], 0);
+		fim.cenaTalk = UI("CenaTalk", fim.pnEndGame.gameObject, new Vector2(0, 400), new Vector2(800, 200)).AddComponent<Animator>();
+		fim.cenaTalk.enabled = false;
+		fim.cenaCredito = Grupo("CenaCredito", canvas, 0, false);
+		fim.livroCred0 = Grupo("LivroCred0", fim.cenaCredito.gameObject, 1);
+		fim.livroCred1 = Grupo("LivroCred1", fim.cenaCredito.gameObject, 0);
+		fim.livroCred2 = Grupo("LivroCred2", fim.cenaCredito.gameObject, 0);
+		fim.creditos = new List<CanvasGroup> { Grupo("Credito0", fim.livroCred1.gameObject, 0, false), Grupo("Credito1", fim.livroCred1.gameObject, 0, false) };
+		fim.cenaFim = Grupo("CenaFim", canvas, 0, false);
+		fim.objsFim = new List<GameObject> { Grupo("Fim0", fim.cenaFim.gameObject, 0).gameObject, UI("Fim1", fim.cenaFim.gameObject, Vector2.zero, new Vector2(600, 200)), Grupo("Fim2", fim.cenaFim.gameObject, 0).gameObject };
+		fim.objsFim[1].SetActive(false);
 
 		// prefabs e materiais, como os assets do projeto
 		var mov = UI("UI_MovingObject", canvas, Vector2.zero, new Vector2(100, 100));
