@@ -397,6 +397,7 @@ public class Cena
 			var uw = livro.AddComponent<UnlockWorld>();
 			Set(uw, "qntUnlockBook", i == 4 ? 0 : i == 3 ? 1 : i == 0 ? 5 : 3);
 			Set(uw, "worldLivro", i); Set(uw, "livrosHub", lh);
+			Set(uw, "needBuy", i < 4); // só o primeiro livro é grátis: os outros pedem o jogo completo
 			Set(uw, "dicaObj", Obj("Dica", livro, livro.transform.position));
 			uw.livroBP = Sprite("LivroBP", livro, livro.transform.position).GetComponent<SpriteRenderer>();
 			uw.centerPoint = Obj("Centro", hub, new Vector3(0, 1, 0)).transform;

@@ -5,8 +5,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class BookTests
+public class BookTests : IDisposable
 {
+	public void Dispose() => InAppHandler.SetPaidForTests(false); // books 0-3 need the full game: a test pays for it itself
+
 	static void Tap(Cena c, Vector3 w) => Program.Tap(c.gm.cam.WorldToScreenPoint(w));
 
 	// a game whose saved progress says: book 4 open (its passage to book 3 too), `chaves` keys wanted, `pegas` caught
@@ -75,6 +77,7 @@ public class BookTests
 	public void TappingABookWithTheKeysFliesThemAndUnlocksIt()
 	{
 		var c = Salvo(1, 1);
+		InAppHandler.SetPaidForTests(true);
 		Assert.Equal(c.chavesUI.catched, Chavinha(c, 0).color);
 		Tap(c, new Vector3(2, 2, 0)); Host.Run(3);
 		Tap(c, new Vector3(2, 3, 0)); Host.Run(1.5f);
@@ -93,12 +96,13 @@ public class BookTests
 	public void ABookWithTooFewKeysOrUnboughtStaysLocked()
 	{
 		var c = Salvo(1);
+		InAppHandler.SetPaidForTests(true);
 		Tap(c, new Vector3(2, 2, 0)); Host.Run(3);
 		Tap(c, new Vector3(2, 3, 0)); Host.Run(1);
 		Assert.False(c.gm.livrosAtivos[3]);
 		Assert.Equal(-600, c.chavesUI.GetComponent<RectTransform>().anchoredPosition.y, 0);
 		Host.Run(4);
-		Cena.Set(c.livrosHub[3], "needBuy", true);
+		InAppHandler.SetPaidForTests(false);
 		Tap(c, new Vector3(2, 3, 0)); Host.Run(1);
 		Assert.False(c.gm.livrosAtivos[3]);
 		Assert.Equal(PainelStatus.Compra, c.ui.painelStatus);

@@ -86,12 +86,14 @@ public class EndGameTests
 			PlayerPrefs.SetInt("_qntUIChv_", 5); PlayerPrefs.SetInt("_uiCntChvs_", 5);
 		});
 		Host.Run(2.5f);
+		InAppHandler.SetPaidForTests(true); // book 0 needs the full game
 		Tap(c, -4, 2); Host.Run(3);
 		Tap(c, -4, 3); Host.Run(16);
 		Assert.True(c.gm.livrosAtivos[0]);
 		Assert.Equal(1, PlayerPrefs.GetInt("_endGame_"));
 		Transform medalhas = c.chavesUI.transform.GetChild(1);
 		Assert.True(medalhas.gameObject.activeSelf && !c.chavesUI.transform.GetChild(0).gameObject.activeSelf);
+		InAppHandler.SetPaidForTests(false);
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.False(c.gm.events.endGame);
