@@ -6,12 +6,12 @@ namespace Pathfinding
 	// What the scripts ask of a mover through AIDestinationSetter.ai or GetComponent<IAstarAI>().
 	public interface IAstarAI
 	{
-		Vector3 destination { get; set; }
+		Vector3 destination { set; }
 		float remainingDistance { get; }
 		bool reachedEndOfPath { get; }
 		bool hasPath { get; }
-		bool isStopped { get; set; }
-		bool canSearch { get; set; }
+		bool isStopped { set; }
+		bool canSearch { set; }
 		System.Action onSearchPath { get; set; }
 	}
 

@@ -21,7 +21,7 @@ namespace Pathfinding
 		// Called right before each search (AIDestinationSetter sets destination from its target there).
 		public System.Action onSearchPath { get; set; }
 
-		bool IAstarAI.canSearch { get { return canSearch; } set { canSearch = value; } }
+		bool IAstarAI.canSearch { set { canSearch = value; } }
 
 		Seeker seeker;
 		List<Vector3> points; // the path followed; null = none
@@ -75,12 +75,11 @@ namespace Pathfinding
 			if (!float.IsPositiveInfinity(destination.x)) seeker.StartPath(transform.position, destination);
 		}
 
-		// Puts the mover at position; with clearPath it drops its path and searches a new one from there.
-		public void Teleport(Vector3 position, bool clearPath = true)
+		// Puts the mover at position, drops its path and searches a new one from there.
+		public void Teleport(Vector3 position)
 		{
 			transform.position = position;
 			reachedEndOfPath = false;
-			if (!clearPath) return;
 			points = null;
 			SearchPath();
 		}

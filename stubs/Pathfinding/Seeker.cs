@@ -8,19 +8,16 @@ namespace Pathfinding
 		// Called with every path this seeker completes, after the path's own callback (the movers on this object listen here).
 		public OnPathDelegate pathCallback;
 
-		Path path; // the last path, held until released
-
 		// Computes the path at once (an error path when the scene has no AstarPath), then calls callback and pathCallback.
 		public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback = null)
 		{
-			path = AstarPath.active != null ? AstarPath.active.Search(start, end) : new Path { error = true };
-			Path p = path;
+			Path p = AstarPath.active != null ? AstarPath.active.Search(start, end) : new Path { error = true };
 			if (callback != null) callback(p);
 			if (pathCallback != null) pathCallback(p);
 			return p;
 		}
 
-		// Lets go of the last path (nothing is pooled here).
-		public void ReleaseClaimedPath() { path = null; }
+		// Nothing is pooled or held here: there is no path to let go of.
+		public void ReleaseClaimedPath() { }
 	}
 }

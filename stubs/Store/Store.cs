@@ -5,7 +5,7 @@ using UnityEngine;
 namespace UnityEngine.Purchasing
 {
     // Unity IAP's failure reasons (the real enum's values for the members kept here).
-    public enum PurchaseFailureReason { PurchasingUnavailable = 0, UserCancelled = 4, Unknown = 7 }
+    public enum PurchaseFailureReason { PurchasingUnavailable = 0 }
 }
 
 public static class InAppHandler

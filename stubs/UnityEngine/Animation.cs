@@ -16,13 +16,11 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public float GetFloat(string name) => Get<float>(name);
 		public void SetFloat(string name, float value) => parameters[name] = value;
-		public int GetInteger(string name) => Get<int>(name);
-		public void SetInteger(string name, int value) => parameters[name] = value;
 		// A trigger stays set until ResetTrigger (or until the host consumes it); GetBool reads it, as in Unity.
 		public void SetTrigger(string name) => parameters[name] = true;
 		public void ResetTrigger(string name) => parameters[name] = false;
 
-		public void Play(string stateName, int layer = -1) => states[layer < 0 ? 0 : layer] = stateName;
+		public void Play(string stateName, int layer) => states[layer] = stateName;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(states.TryGetValue(layerIndex, out string s) ? s : null);
 	}
 
@@ -36,11 +34,11 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+		public AnimationClip[] animationClips { get; } = new AnimationClip[0];
 	}
 
 	public class AnimationClip : Object
 	{
-		public float length { get; set; }
+		public float length { get; }
 	}
 }

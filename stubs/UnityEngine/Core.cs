@@ -13,7 +13,6 @@ namespace UnityEngine
 		string objName = "";
 
 		public virtual string name { get => objName; set => objName = value; }
-		public int GetInstanceID() => id;
 
 		// A destroyed object equals null, as in Unity.
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
@@ -25,13 +24,10 @@ namespace UnityEngine
 		public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
 		public static void Destroy(Object obj) => Host.Destroy(obj);
-		public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 
-		public static Object Instantiate(Object original) => Host.Instantiate(original, null, false, null, null);
 		public static Object Instantiate(Object original, Transform parent) => Host.Instantiate(original, parent, false, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Host.Instantiate(original, null, true, position, rotation);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Host.Instantiate(original, parent, true, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
@@ -54,7 +50,6 @@ namespace UnityEngine
 		internal bool active = true, isAsset;
 		string tagName = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -70,7 +65,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public int layer { get; set; }
 		public string tag { get => tagName; set => tagName = value; }
-		public bool CompareTag(string t) => tagName == t;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => !isAsset && !destroyed && ActiveChain;
 		internal bool ActiveChain => active && (tr.parentT == null || tr.parentT.go.ActiveChain);
@@ -87,11 +81,10 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { foreach (Component c in comps) if (c is T t && !c.destroyed) return t; return default; }
-		public Component GetComponent(Type type) { foreach (Component c in comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
 		public T[] GetComponents<T>() { List<T> r = new List<T>(); foreach (Component c in comps) if (c is T t && !c.destroyed) r.Add(t); return r.ToArray(); }
 		// Depth first, self first; only objects active in the hierarchy unless includeInactive.
-		public T GetComponentInChildren<T>(bool includeInactive = false) { T[] a = Children<T>(includeInactive, true); return a.Length > 0 ? a[0] : default; }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Children<T>(includeInactive, false);
+		public T GetComponentInChildren<T>() { T[] a = Children<T>(false, true); return a.Length > 0 ? a[0] : default; }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) => Children<T>(includeInactive, false);
 		T[] Children<T>(bool inactive, bool first)
 		{
 			List<T> r = new List<T>();
@@ -114,7 +107,6 @@ namespace UnityEngine
 		public static GameObject Find(string name) { foreach (GameObject g in Host.objects) if (g.name == name && g.activeInHierarchy) return g; return null; }
 		public static GameObject FindWithTag(string tag) { foreach (GameObject g in Host.objects) if (g.tagName == tag && g.activeInHierarchy) return g; return null; }
 		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Host.objects.FindAll(g => g.tagName == tag && g.activeInHierarchy).ToArray();
 	}
 
 	public class Component : Object
@@ -126,12 +118,8 @@ namespace UnityEngine
 		public Transform transform => go.tr;
 		public string tag { get => go.tag; set => go.tag = value; }
 		public override string name { get => go.name; set => go.name = value; }
-		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 	}
 
@@ -144,14 +132,12 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
+		public bool useGUILayout;
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopAllCoroutines() => Host.StopCoroutines(this);
 		public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Host.time + time, frame = Time.frameCount });
-		public void CancelInvoke() => Host.invokes.RemoveAll(i => i.owner == (object)this);
 		public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
 	}
 
@@ -176,14 +162,13 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		public Vector3 localScale { get => ls; set => ls = value; }
 		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
-		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Quaternion rotation
 		{
 			get => parentT == null ? lr : parentT.rotation * lr;
 			set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles => lr.eulerAngles;
 
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
@@ -214,8 +199,6 @@ namespace UnityEngine
 			s.Remove(this);
 			s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
 		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
 		// AddComponent<RectTransform>() turns the object's Transform into a RectTransform, as Unity does.
@@ -233,7 +216,7 @@ namespace UnityEngine
 	{
 		public Vector2 sizeDelta;
 		public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-		public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
+		public Rect rect => new Rect { height = sizeDelta.y };
 	}
 
 	public static class Time
@@ -246,7 +229,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.Out.WriteLine(message == null ? "Null" : message.ToString());
-		public static void LogWarning(object message) => Log(message);
 		public static void LogError(object message) => Log(message);
 		public static void LogException(Exception e) => Log(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 	}
@@ -258,18 +240,11 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
+	public sealed class WaitUntil
 	{
 		readonly Func<bool> predicate;
 		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => !predicate();
+		public bool keepWaiting => !predicate();
 	}
 	public sealed class Coroutine : YieldInstruction
 	{

@@ -53,8 +53,9 @@ namespace UnityEngine
 				if (!c.destroyed && !c.enabledCalled && c.go.activeInHierarchy && Enabled(c)) { c.enabledCalled = true; Send(c, "OnEnable"); }
 		}
 
-		public static void Frame(float dt = 1 / 30f)
+		public static void Frame()
 		{
+			const float dt = 1 / 30f;
 			if (!started) StartScene();
 			inFrame = true;
 			frameCount++;
@@ -85,10 +86,10 @@ namespace UnityEngine
 			if (pendingScene >= 0) { int s = pendingScene; pendingScene = -1; LoadScene(s); }
 		}
 
-		public static void Run(float seconds, float dt = 1 / 30f)
+		public static void Run(float seconds)
 		{
 			double end = time + seconds - 1e-6;
-			while (time < end) Frame(dt);
+			while (time < end) Frame();
 		}
 
 		// Destroys every object of the scene and every asset; resets time, input and the started flag.
@@ -405,7 +406,7 @@ namespace UnityEngine
 					return;
 				}
 				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.wait = y;
 				// yield null and the others resume from the next frame on; WaitForEndOfFrame at the end of this frame.
 				co.frame = y is WaitForEndOfFrame && inFrame && !endPhase ? frameCount : frameCount + 1;
@@ -418,7 +419,7 @@ namespace UnityEngine
 		{
 			if (frameCount < co.frame || (co.wait is WaitForEndOfFrame) != endPhase) return false;
 			if (co.wait is WaitForSeconds) return time + 1e-5 >= co.until;
-			if (co.wait is CustomYieldInstruction cy) return !cy.keepWaiting;
+			if (co.wait is WaitUntil wu) return !wu.keepWaiting;
 			if (co.wait is Coroutine child) return child.done;
 			return true;
 		}

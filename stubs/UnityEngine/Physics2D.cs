@@ -55,8 +55,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Transform transform => collider != null ? collider.transform : null;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
@@ -67,10 +65,7 @@ namespace UnityEngine
 		internal static readonly HashSet<long> ignored = new HashSet<long>();
 
 		// Ignored pairs get no contact and no trigger messages.
-		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
-		{
-			if (ignore) ignored.Add(Host.Key(collider1, collider2)); else ignored.Remove(Host.Key(collider1, collider2));
-		}
+		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) => ignored.Add(Host.Key(collider1, collider2));
 
 		internal static List<Collider2D> Active()
 		{
@@ -81,30 +76,26 @@ namespace UnityEngine
 
 		// The scripts cast with Vector2.zero: the collider under the point, in the mask's layers, triggers included.
 		// When several are under it, the smallest one (the latest created on a tie).
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			Collider2D best = null;
 			foreach (Collider2D c in Active())
 				if ((layerMask & (1 << c.go.layer)) != 0 && c.OverlapPoint(origin) && (best == null || c.Area <= best.Area)) best = c;
-			return new RaycastHit2D { collider = best, point = origin };
+			return new RaycastHit2D { collider = best };
 		}
 
-		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
+		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB)
 		{
 			Vector2 c = (pointA + pointB) / 2, h = new Vector2(Math.Abs(pointA.x - pointB.x) / 2, Math.Abs(pointA.y - pointB.y) / 2);
-			return Active().FindAll(col => (layerMask & (1 << col.go.layer)) != 0 && col.OverlapsBox(c, h)).ToArray();
+			return Active().FindAll(col => (DefaultRaycastLayers & (1 << col.go.layer)) != 0 && col.OverlapsBox(c, h)).ToArray();
 		}
 	}
 
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-	}
+	public struct Ray { }
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; internal set; }
+		public Vector3 point { get; }
 	}
 
 	// No 3D colliders in this game: a 3D raycast finds nothing.

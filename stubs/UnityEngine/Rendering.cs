@@ -37,14 +37,17 @@ namespace UnityEngine
 			return new Vector3((w.x - c.x) / Unit + Screen.width / 2f, (w.y - c.y) / Unit + Screen.height / 2f, w.z - c.z);
 		}
 		public Vector3 WorldToViewportPoint(Vector3 w) { Vector3 s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Ray ScreenPointToRay(Vector3 p) { Vector3 o = ScreenToWorldPoint(p); o.z = transform.position.z; return new Ray(o, Vector3.forward); }
+		public Ray ScreenPointToRay(Vector3 p) => new Ray();
 	}
 
-	public class Renderer : Component
+	public class SpriteRenderer : Component
 	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX;
 		public bool enabled { get; set; } = true;
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingOrder { get; set; }
+		public string sortingLayerName;
+		public int sortingOrder;
 		Material mat;
 		bool own;
 		// As in Unity, reading material gives this renderer its own copy of the material.
@@ -53,14 +56,6 @@ namespace UnityEngine
 			get { if (mat == null) mat = new Material(); else if (!own) mat = new Material(mat); own = true; return mat; }
 			set { mat = value; own = false; }
 		}
-		public Material sharedMaterial { get => mat; set { mat = value; own = false; } }
-	}
-
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public class Sprite : Object { }
@@ -76,28 +71,17 @@ namespace UnityEngine
 
 	public class TextMesh : Component
 	{
-		public string text { get; set; } = "";
-		public Color color { get; set; } = Color.white;
+		public string text;
 	}
 
+	// Nothing is drawn: what is set on the main module is not kept.
 	public class ParticleSystem : Component
 	{
-		internal float size = 1;
-		public MainModule main => new MainModule(this);
+		public MainModule main => new MainModule();
 
-		// A handle onto the system, as in Unity: setting through a copy sets the system.
 		public struct MainModule
 		{
-			readonly ParticleSystem ps;
-			internal MainModule(ParticleSystem ps) { this.ps = ps; }
-			public MinMaxCurve startSize { get => ps.size; set => ps.size = value.constant; }
-		}
-
-		public struct MinMaxCurve
-		{
-			public float constant;
-			public MinMaxCurve(float constant) { this.constant = constant; }
-			public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+			public float startSize;
 		}
 	}
 }

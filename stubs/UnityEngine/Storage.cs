@@ -15,7 +15,6 @@ namespace UnityEngine
 
 		public static string FilePath
 		{
-			get => path;
 			set
 			{
 				path = value;
@@ -49,10 +48,9 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(inv));
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, inv); }
 		public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", inv));
-		public static float GetFloat(string key, float defaultValue = 0) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, inv); }
+		public static float GetFloat(string key, float defaultValue) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, inv); }
 		public static void SetString(string key, string value) => Set(key, 's', value ?? "");
-		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-		public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
+		public static string GetString(string key) => Get(key, 's') ?? "";
 		public static void DeleteAll() { prefs.Clear(); Save(); }
 		public static void Save()
 		{
@@ -67,7 +65,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) => Host.assets.TryGetValue(path, out Object o) ? o : null;
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true;
 	}
 
 	public static class RectTransformUtility
@@ -44,7 +43,6 @@ namespace UnityEngine.Events
 		List<UnityAction> calls = new List<UnityAction>();
 		object ICopy.Copy() { UnityEvent e = (UnityEvent)MemberwiseClone(); e.calls = new List<UnityAction>(calls); return e; }
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveListener(UnityAction call) => calls.Remove(call);
 		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
 	}
@@ -54,17 +52,13 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		object ICopy.Copy() { UnityEvent<T0> e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
 		public void AddListener(UnityAction<T0> call) => calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
 	}
 }
 
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour { }
-
-	public class EventSystem : UIBehaviour
+	public class EventSystem : MonoBehaviour
 	{
 		public static EventSystem current { get; set; }
 		void OnEnable() { if (current == null) current = this; }
@@ -88,7 +82,7 @@ namespace UnityEngine.EventSystems
 			return results;
 		}
 
-		// The input module: a touch that begins and ends on the same enabled, interactable Button or Toggle clicks it.
+		// The input module: a touch that begins and ends on the same enabled Button or Toggle clicks it.
 		UI.Selectable pressed;
 		void Update()
 		{
@@ -97,7 +91,7 @@ namespace UnityEngine.EventSystems
 			if (t.phase != TouchPhase.Began && t.phase != TouchPhase.Ended) return;
 			List<RaycastResult> hits = RaycastAll(t.position);
 			UI.Selectable s = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<UI.Selectable>() : null;
-			if (s != null && !(s.enabled && s.interactable)) s = null;
+			if (s != null && !s.enabled) s = null;
 			if (t.phase == TouchPhase.Began) { pressed = s; return; }
 			if (s != null && s == pressed)
 			{
@@ -108,86 +102,66 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public class BaseEventData
-	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
-
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position { get; set; }
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-	}
-
-	public abstract class BaseRaycaster : UIBehaviour
-	{
-		public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+		public PointerEventData(EventSystem eventSystem) { }
 	}
 
 	public struct RaycastResult
 	{
 		public GameObject gameObject { get; set; }
-		public BaseRaycaster module;
-		public int index, depth;
-		public Vector2 screenPosition;
 	}
 }
 
 namespace UnityEngine.UI
 {
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
-		public RectTransform rectTransform => transform as RectTransform;
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 		public float fillAmount = 1;
 		public void SetNativeSize() { }
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text { get; set; } = "";
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
-		public bool interactable = true;
 		public Graphic targetGraphic;
 	}
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : Events.UnityEvent { }
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public Events.UnityEvent onClick { get; } = new Events.UnityEvent();
 	}
 
 	public class Toggle : Selectable
 	{
-		public class ToggleEvent : Events.UnityEvent<bool> { }
 		public Graphic graphic;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public Events.UnityEvent<bool> onValueChanged { get; } = new Events.UnityEvent<bool>();
 		bool on = true;
 		// Setting a new value fires onValueChanged, as Unity does.
 		public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
 	}
 
-	public class CanvasScaler : UIBehaviour
+	public class CanvasScaler : MonoBehaviour
 	{
 		public Vector2 referenceResolution = new Vector2(800, 600);
 	}
 
-	// Lists the active, enabled Images and Texts (raycastTarget) under this raycaster whose rectangle, seen through
+	// Lists the active, enabled Images and Texts under this raycaster whose rectangle, seen through
 	// the canvas's camera, holds the screen point: the top-most (last in hierarchy order) first.
-	public class GraphicRaycaster : BaseRaycaster
+	public class GraphicRaycaster : MonoBehaviour
 	{
-		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+		public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
 		{
 			Host.UpdateCanvases();
 			Canvas canvas = GetComponentInParent<Canvas>();
@@ -196,16 +170,14 @@ namespace UnityEngine.UI
 			List<Graphic> hits = new List<Graphic>();
 			Collect(gameObject, eventData.position, cam, hits);
 			for (int i = hits.Count - 1; i >= 0; i--)
-				resultAppendList.Add(new RaycastResult { gameObject = hits[i].gameObject, module = this, depth = i, index = resultAppendList.Count, screenPosition = eventData.position });
+				resultAppendList.Add(new RaycastResult { gameObject = hits[i].gameObject });
 		}
 
 		static void Collect(GameObject g, Vector2 p, Camera cam, List<Graphic> hits)
 		{
 			if (!g.activeInHierarchy) return;
-			CanvasGroup group = g.GetComponent<CanvasGroup>();
-			if (group != null && group.enabled && !group.blocksRaycasts) return;
 			foreach (Graphic gr in g.GetComponents<Graphic>())
-				if (gr.enabled && gr.raycastTarget && (gr is Image || gr is Text) && Under(gr.transform as RectTransform, p, cam)) { hits.Add(gr); break; }
+				if (gr.enabled && Under(gr.transform as RectTransform, p, cam)) { hits.Add(gr); break; }
 			foreach (Transform c in g.transform.children.ToArray()) Collect(c.gameObject, p, cam, hits);
 		}
 
