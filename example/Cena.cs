@@ -35,6 +35,25 @@ public class Cena
 		return Atual;
 	}
 
+	// the demo's scene (demoJalvavan): the game under a start screen whose tap StartGame fades, the camera fade off
+	// until then, and the end screen that the fourth key shows; its button, once on, starts again (ResetGame)
+	public static void Demo(Cena k)
+	{
+		var demo = new GameObject("Demo").AddComponent<demoJalvavan>();
+		k.gm.demo = demo;
+		k.gm.cameraFade.enabled = false;
+		demo.startMenu = UI("DemoInicio", k.canvas, Vector2.zero, new Vector2(1920, 1080));
+		demo.imgStart = demo.startMenu.GetComponent<Image>();
+		demo.startMenu.AddComponent<Button>().onClick.AddListener(demo.StartGame);
+		demo.fimMenu = UI("DemoFim", k.canvas, Vector2.zero, new Vector2(1920, 1080));
+		demo.imgEnd = demo.fimMenu.GetComponent<Image>();
+		demo.imgEnd.color = demo.fadeColorOut;
+		var bt = demo.fimMenu.AddComponent<Button>();
+		bt.onClick.AddListener(demo.ResetGame);
+		bt.enabled = false;
+		demo.fimMenu.SetActive(false);
+	}
+
 	static void Carrega(Action<Cena> extra)
 	{
 		Atual = new Cena();

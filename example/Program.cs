@@ -9,7 +9,9 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		Cena.Monta(args.Length > 0 ? args[0] : "timo.prefs");
+		var a = new List<string>(args);
+		bool demo = a.Remove("demo");
+		Cena.Monta(a.Count > 0 ? a[0] : "timo.prefs", demo ? Cena.Demo : null);
 		Host.Run(2.5f);
 		Console.WriteLine(Tela(Cena.Atual));
 		string line;

@@ -105,4 +105,44 @@ public class EndGameTests
 		Assert.True(c.gm.events.endGame);
 		Assert.Empty(Host.Errors);
 	}
+
+	// the demo: three keys caught already; its start screen fades, the fourth key ends it, its end screen starts again
+	[Fact]
+	public void TheDemoStartsEndsWithTheFourthKeyAndStartsAgain()
+	{
+		GameObject chave = null;
+		var c = Cena.Monta(null, k =>
+		{
+			for (int i = 0; i < 4; i++)
+			{
+				var ch = Cena.Sprite("ChaveDemo" + i, k.hub, new Vector3(-4 + i, -1, 0));
+				Cena.Box(ch, 0.6f, 0.6f, true);
+				ch.AddComponent<ChaveLivro>();
+				PlayerPrefs.SetInt(ch.name + "_chaveLivro_", i > 0 ? 1 : 0);
+				chave ??= ch;
+			}
+			PlayerPrefs.SetInt("_qntUIChv_", 4); PlayerPrefs.SetInt("_uiCntChvs_", 3);
+			Cena.Demo(k);
+		});
+		var demo = c.gm.demo;
+		Host.Run(2.5f);
+		Assert.True(demo.startMenu.activeSelf && !c.gm.cameraFade.enabled);
+		Assert.Equal(1, c.gm.cameraFade.spriteFade.color.a);
+		Program.Tap(new Vector2(960, 540)); Host.Run(5);
+		Assert.False(demo.startMenu.activeSelf);
+		Assert.Equal(0, c.gm.cameraFade.spriteFade.color.a);
+		Assert.Equal(3, c.gm.getChaves);
+		Program.Tap(c.gm.cam.WorldToScreenPoint(chave.transform.position)); Host.Run(1);
+		Assert.False(chave.activeSelf);
+		Assert.Equal(4, c.gm.getChaves);
+		Assert.True(demo.fimMenu.activeSelf);
+		Assert.False(demo.imgEnd.GetComponent<Button>().enabled);
+		Host.Run(2.5f);
+		Assert.Equal(1, demo.imgEnd.color.a);
+		Assert.True(demo.imgEnd.GetComponent<Button>().enabled);
+		Program.Tap(new Vector2(960, 540)); Host.Run(0.5f);
+		Assert.NotSame(c, Cena.Atual);
+		Assert.True(Cena.Atual.gm.demo.startMenu.activeSelf);
+		Assert.Empty(Host.Errors);
+	}
 }

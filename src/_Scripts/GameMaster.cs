@@ -41,6 +41,7 @@ public class GameMaster : MonoBehaviour
     public List<GameObject> touchableGO = new List<GameObject>();
     public int getChaves;
     public int incrementChaves;
+    public demoJalvavan demo;
 
     //posicao do botao do personagem ativo (maior) e do outro (menor)
     public static Vector2 staticBtMaiorUI;
@@ -76,6 +77,13 @@ public class GameMaster : MonoBehaviour
         {
             playersSet = true;
             (activatedPlayer == playerClarice ? playerTimo : playerClarice).SetActive(false);
+        }
+        //chave nova (PlayerController.CatchChave, ChavesCountUI.AddChaveTest): na cena da demo, confere o fim
+        if (incrementChaves > 0)
+        {
+            incrementChaves = 0;
+            if (demo)
+                demo.CheckGameOver();
         }
         if (!paused)
         {
