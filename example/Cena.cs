@@ -10,16 +10,18 @@ using UnityEngine.UI;
 
 public class Cena
 {
-	public const int Toque = 8, Obstaculo = 9;
+	public const int Toque = 8, Base = 9, Obstaculo = 10; // Base: what a padlock stands on (walls, on 10, refuse a dropped item)
 	public GameMaster gm;
 	public GameObject timo, clarice, target, cam, canvas, hub, mundo, item, cadeado, passagem, chave;
 	public List<UnlockWorld> livrosHub = new List<UnlockWorld>();
-	public Button btMochila, btTimo, btClarice;
+	public Button btMochila;
+	public Image btTimo, btClarice;
 	public List<GameObject> livros = new List<GameObject>();
 	public ChavesCountUI chavesUI;
 	public UIController ui;
 	public Button btPause;
 	public AgeGatePopUp ageGate;
+	public GameObject pnSplash;
 
 	public static Cena Atual; // the scene loaded now (SceneManager.LoadScene builds it again)
 
@@ -53,6 +55,9 @@ public class Cena
 		bt.enabled = false;
 		demo.fimMenu.SetActive(false);
 	}
+
+	// the game's scene opens on the splash screen (UIController.painelStatus starts at Splashscreen); tests start past it
+	public static void Abertura(Cena k) => k.pnSplash.SetActive(true);
 
 	static void Carrega(Action<Cena> extra)
 	{
@@ -236,12 +241,12 @@ public class Cena
 		chavesUI = pnChaves.AddComponent<ChavesCountUI>();
 		UI("MenuChave", pnChaves, Vector2.zero, new Vector2(600, 120));
 		var medalhao = UI("MenuMedalhao", pnChaves, Vector2.zero, new Vector2(600, 120));
-		for (int i = 0; i < 3; i++) UI("Medalhao" + i, medalhao, new Vector2(-150 + 150 * i, 0), new Vector2(100, 100));
+		chavesUI.notCatched = new Color(0, 0, 0, 0.5f); chavesUI.catched = Color.white;
+		for (int i = 0; i < 3; i++) UI("Medalhao" + i, medalhao, new Vector2(-150 + 150 * i, 0), new Vector2(100, 100)).GetComponent<Image>().color = chavesUI.notCatched;
 		medalhao.SetActive(false);
 		var chaveUI = UI("ChaveUI", canvas, Vector2.zero, new Vector2(100, 100));
 		Host.RegisterAsset("Prefebs/ChaveUI", chaveUI);
 		chavesUI.chaves = chaveUI;
-		chavesUI.notCatched = new Color(0, 0, 0, 0.5f); chavesUI.catched = Color.white;
 		Set(chavesUI, "speed", 0.5f);
 		ui.chavesCountUI = chavesUI;
 
@@ -286,12 +291,15 @@ public class Cena
 		Set(ui, "nightTweenList", new List<GameObject>());
 
 		GameMaster.staticBtMaiorUI = new Vector2(-860, -400); GameMaster.staticBtMenorUI = new Vector2(-700, -440);
-		btTimo = UI("BtTimo", canvas, GameMaster.staticBtMaiorUI, new Vector2(150, 150)).AddComponent<Button>();
-		btClarice = UI("BtClarice", canvas, GameMaster.staticBtMenorUI, new Vector2(150, 150)).AddComponent<Button>();
+		// um botão só (changeCharacter) com os dois retratos
+		var pers = UI("BT_Pers", canvas, Vector2.zero, new Vector2(1920, 1080));
+		pers.GetComponent<Image>().enabled = false;
+		gm.changeCharacter = pers.AddComponent<Button>();
+		gm.changeCharacter.onClick.AddListener(events.ChangeCharacter);
+		btTimo = UI("BT_Pers_Timo", pers, GameMaster.staticBtMaiorUI, new Vector2(150, 150)).GetComponent<Image>();
+		btClarice = UI("BT_Pers_Clarice", pers, GameMaster.staticBtMenorUI, new Vector2(150, 150)).GetComponent<Image>();
 		btClarice.transform.localScale = new Vector3(.8f, .8f, .8f);
-		gm.btTimo = btTimo; gm.btClarice = btClarice; gm.changeCharacter = btClarice;
-		btTimo.onClick.AddListener(events.ChangeCharacter);
-		btClarice.onClick.AddListener(events.ChangeCharacter);
+		gm.btTimo = btTimo; gm.btClarice = btClarice;
 
 		// painéis do menu, pelo índice de PainelStatus
 		var painelMenu = UI("PainelMenu", canvas, Vector2.zero, new Vector2(1920, 1080));
@@ -336,15 +344,16 @@ public class Cena
 		ageGate.inputText = UI("Resposta", pnIdade, new Vector2(0, 120), new Vector2(600, 100)).AddComponent<Text>();
 		ageGate.defaultColor = Color.black; ageGate.rightColor = new Color(0, 1, 0, 1); ageGate.wrongColor = new Color(1, 0, 0, 1);
 		for (int i = 0; i < 10; i++) { int d = i; Bt("Bt" + i, pnIdade, new Vector2(-300 + 150 * (i % 5), -60 - 140 * (i / 5)), () => ageGate.KeyPress(d)); }
-		Bt("BtCancelar", pnIdade, new Vector2(430, 280), ageGate.Cancel);
+		Bt("BtCancelar", pnIdade, new Vector2(430, 280), ui.DesactvPainel, ageGate.Cancel); // o X fecha o portão e volta ao painel de baixo
 		ui.pnAgeRestriction = pnIdade;
 
-		// a tela de abertura (não mostrada no começo desta cena) e o seu botão de compra
+		// a tela de abertura (Abertura) e os seus botões: jogar; comprar, que a fecha para a loja abrir por cima
+		this.pnSplash = pnSplash;
 		var splash = pnSplash.AddComponent<SplashScreenScript>();
-		splash.praiaGO = UI("Praia", pnSplash, Vector2.zero, new Vector2(1000, 700));
+		splash.praiaGO = UI("Praia", pnSplash, Vector2.zero, new Vector2(1920, 1080));
 		splash.logoPraia = UI("LogoPraia", pnSplash, new Vector2(0, 150), new Vector2(600, 300)).GetComponent<Image>();
-		splash.btCompra = Bt("BtCompra", pnSplash, new Vector2(300, -250), () => ui.ActvePainel(1), () => ui.ActivePnCompra(0)).gameObject;
-		splash.activeGO = new List<GameObject> { Bt("BtJogar", pnSplash, new Vector2(-300, -250), ui.DesactvPainel).gameObject };
+		splash.btCompra = Bt("BtCompra", pnSplash, new Vector2(300, -250), ui.DesactvPainel, () => ui.ActvePainel(1), () => ui.ActivePnCompra(0)).gameObject;
+		splash.activeGO = new List<GameObject> { Bt("BtJogar", pnSplash, new Vector2(-300, -250), ui.DesactvPainel, gm.resume).gameObject };
 		ui.splashScreen = splash;
 		pnSplash.AddComponent<CanvasGroup>();
 
@@ -387,6 +396,10 @@ public class Cena
 		UI("Agua", mov, Vector2.zero, new Vector2(100, 100)).SetActive(false);
 		var moveUI = mov.AddComponent<MoveObjectsUI>();
 		moveUI.delta = new List<float> { 5, -5 };
+		moveUI.chaveEnviado = new AudioClip { name = "chaveEnviado" };
+		var down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown }; // o dedo no objeto flutuante o leva
+		down.callback.AddListener(moveUI.ClickedObjectUI);
+		mov.AddComponent<EventTrigger>().triggers.Add(down);
 		Set(moveUI, "tweenGO", new List<GameObject>());
 		mov.SetActive(false);
 		Host.RegisterAsset("Prefebs/UI_MovingObject", mov);
@@ -416,7 +429,7 @@ public class Cena
 			var uw = livro.AddComponent<UnlockWorld>();
 			Set(uw, "qntUnlockBook", i == 4 ? 0 : i == 3 ? 1 : i == 0 ? 5 : 3);
 			Set(uw, "worldLivro", i); Set(uw, "livrosHub", lh);
-			Set(uw, "needBuy", i < 4); // só o primeiro livro é grátis: os outros pedem o jogo completo
+			Set(uw, "needBuy", i < 3); // só os dois primeiros livros (as quatro chaves da demo) são grátis: os outros pedem o jogo completo
 			Set(uw, "dicaObj", Obj("Dica", livro, livro.transform.position));
 			uw.livroBP = Sprite("LivroBP", livro, livro.transform.position).GetComponent<SpriteRenderer>();
 			uw.centerPoint = Obj("Centro", hub, new Vector3(0, 1, 0)).transform;
@@ -445,7 +458,7 @@ public class Cena
 
 		cadeado = Sprite("Cadeado", mundo, new Vector3(0, 2, 0), "cadeado", Toque);
 		Box(cadeado, 1, 1, true);
-		Muro(cadeado, new Vector3(0, 2, 0), 0.6f, 0.6f);
+		Muro(cadeado, new Vector3(0, 2, 0), 0.6f, 0.6f, Base);
 		var cad = cadeado.AddComponent<CadeadoClass>();
 		cad.perfectObject = item;
 		cad.itemEncaixado = new AudioClip { name = "encaixado" }; cad.itemDesencaixado = new AudioClip { name = "desencaixado" };
@@ -457,15 +470,22 @@ public class Cena
 		Box(chave, 0.6f, 0.6f, true);
 		chave.AddComponent<ChaveLivro>();
 
+		// Fantasia: as três chaves que o segundo livro pede; Dinossauro: uma pedra que rola com a inclinação, e o seu tutorial
+		for (int i = 0; i < 3; i++) Box(Sprite("ChaveFantasia" + i, mundos[3], new Vector3(-1 + 3 * i, 2 - 2 * i, 0)), 0.6f, 0.6f, true).gameObject.AddComponent<ChaveLivro>();
+		var tutorial = mundos[1].AddComponent<TutorialAcelerometer>();
+		tutorial.maxTime = 5; tutorial.repeat = 2; tutorial.imgAcel = new Sprite();
+		tutorial.inputAccelerometer_obj = Sprite("Pedra", mundos[1], new Vector3(0, -2, 0)).AddComponent<InputAccelerometer>();
+		tutorial.inputAccelerometer_obj.limit = new Vector2(-4, 4);
+
 		// A* sobre os mundos
 		var astar = new GameObject("A*").AddComponent<AstarPath>();
 		astar.center = Vector3.zero; astar.width = 26; astar.depth = 14; astar.nodeSize = 0.5f;
-		astar.obstacleLayers = 1 << Obstaculo;
+		astar.obstacleLayers = (1 << Obstaculo) | (1 << Base);
 	}
 
-	public static GameObject Muro(GameObject parent, Vector3 pos, float w, float h)
+	public static GameObject Muro(GameObject parent, Vector3 pos, float w, float h, int layer = Obstaculo)
 	{
-		var m = Obj("Muro", parent, pos, "Untagged", Obstaculo);
+		var m = Obj("Muro", parent, pos, "Untagged", layer);
 		Box(m, w, h, false);
 		return m;
 	}

@@ -11,7 +11,7 @@ public static class Program
 	{
 		var a = new List<string>(args);
 		bool demo = a.Remove("demo");
-		Cena.Monta(a.Count > 0 ? a[0] : "timo.prefs", demo ? Cena.Demo : null);
+		Cena.Monta(a.Count > 0 ? a[0] : "timo.prefs", demo ? Cena.Demo : Cena.Abertura);
 		Host.Run(2.5f);
 		Console.WriteLine(Tela(Cena.Atual));
 		string line;
@@ -59,7 +59,8 @@ public static class Program
 	{
 		var gm = c.gm;
 		var p = gm.cam.WorldToScreenPoint(gm.activatedPlayer.transform.position);
-		var painel = c.ui.painelStatus == PainelStatus.None || c.ui.painelStatus == PainelStatus.Splashscreen ? "none" : c.ui.painelStatus.ToString();
+		var painel = c.ui.painelStatus == PainelStatus.None || c.ui.painelStatus == PainelStatus.Splashscreen && !c.pnSplash.activeSelf ? "none" : c.ui.painelStatus.ToString();
+		if (gm.demo) painel = gm.demo.fimMenu.activeSelf ? "DemoFim" : gm.demo.startMenu.activeSelf ? "DemoInicio" : painel;
 		return string.Format(CultureInfo.InvariantCulture, "player={0} at=({1:0},{2:0}) world={3} keys={4} books={5} panel={6}",
 			gm.activatedPlayer.name, p.x, p.y, gm.worldNow, gm.chavesColetadas.Count, c.ui.pnWorldLivros.activeSelf ? "open" : "closed", painel);
 	}

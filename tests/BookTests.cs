@@ -7,7 +7,7 @@ using Xunit;
 
 public class BookTests : IDisposable
 {
-	public void Dispose() => InAppHandler.SetPaidForTests(false); // books 0-3 need the full game: a test pays for it itself
+	public void Dispose() => InAppHandler.SetPaidForTests(false); // books 0-2 need the full game: a test pays for it itself
 
 	static void Tap(Cena c, Vector3 w) => Program.Tap(c.gm.cam.WorldToScreenPoint(w));
 
@@ -95,7 +95,7 @@ public class BookTests : IDisposable
 	[Fact]
 	public void ABookWithTooFewKeysOrUnboughtStaysLocked()
 	{
-		var c = Salvo(1);
+		var c = Salvo(1, extra: k => Cena.Set(k.livrosHub[3], "needBuy", true));
 		InAppHandler.SetPaidForTests(true);
 		Tap(c, new Vector3(2, 2, 0)); Host.Run(3);
 		Tap(c, new Vector3(2, 3, 0)); Host.Run(1);
@@ -161,6 +161,9 @@ public class BookTests : IDisposable
 		Host.Run(2);
 		Assert.Equal(0, c.gm.cameraFade.spriteFade.color.a, 2);
 		Assert.False(Livre(new Vector3(2.5f, 0, 0)));
+		Program.Tap(mochila); Host.Run(1); Program.Tap(mochila); Host.Run(1); // the list open and closed again: the hub's
+		Program.Tap(Tela(c, c.livros[5].transform.position)); Host.Run(1.2f); // button, enabled but hidden (scale 0), is not hit
+		Assert.Equal(WORLD.Piratas, c.gm.worldNow);
 		Viaja(livroVan);
 		Assert.Equal(WORLD.Van, c.gm.worldNow);
 		Host.Run(3);
@@ -174,6 +177,20 @@ public class BookTests : IDisposable
 
 	// the A* grid: is that point walkable?
 	static bool Livre(Vector3 p) => Vector2.Distance(AstarPath.active.GetNearest(p).position, p) < 0.01f;
+
+	// every book's world, entered from the backpack's list, runs with no script error
+	[Fact]
+	public void EveryBookWorldIsEnteredWithNoScriptError()
+	{
+		var c = Cena.Monta(null, k => { for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("_livro_" + i, 1); });
+		Host.Run(2.5f);
+		for (int i = 0; i < 5; i++)
+		{
+			Viaja(new Vector2(360 + 300 * i, 540)); Host.Run(4);
+			Assert.Equal((WORLD)i, c.gm.worldNow);
+		}
+		Assert.Empty(Host.Errors);
+	}
 
 	// the sword dropped on its own world's book (dimmed) falls there; dropped on the hub's book it goes to the hub
 	[Fact]
@@ -193,7 +210,7 @@ public class BookTests : IDisposable
 		Assert.True(c.item.GetComponent<SpriteRenderer>().enabled && c.item.GetComponent<BoxCollider2D>().enabled);
 		Assert.Equal(5, PlayerPrefs.GetInt("Espada_world_"));
 		Assert.Equal(new Vector3(-5, 0, c.item.transform.localPosition.z), AppPrefs.GetPosition("Espada"));
-		Viaja(livroVan); Host.Run(3);
+		Assert.True(c.ui.pnWorldLivros.activeSelf); Program.Tap(livroVan); Host.Run(4.2f); // the list stays open
 		Assert.True(c.item.activeInHierarchy);
 		Assert.Empty(Host.Errors);
 	}

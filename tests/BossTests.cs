@@ -38,7 +38,7 @@ public class BossTests
 		var a = new Med();
 		var m = c.gm.worlds[0];
 		m.SetActive(true); c.hub.SetActive(false); c.gm.worldNow = WORLD.Medieval;
-		Cena.UI("BT_Pers_Clarice", c.btClarice.gameObject, Vector2.zero, new Vector2(99, 99)).SetActive(false);
+		c.btClarice.gameObject.SetActive(false); // her portrait shows when she joins
 		var botao = O(m, -4, -3);
 		O(botao, -4, -3); Cena.Box(botao, 1, 1, true);
 		botao.AddComponent<Animator>(); botao.AddComponent<FocusPoint>(); botao.AddComponent<CadeadoClass>();
@@ -105,7 +105,7 @@ public class BossTests
 		Assert.True(Ate(() => !a.ai.gameObject.activeSelf, 20, vitoria));
 		Assert.True(c.canvas.transform.Find("PainelTutorial").gameObject.activeSelf);
 		Assert.False(timo.presoGrade || timo.anim.GetBool("cantMove"));
-		Assert.True(c.target.activeSelf && c.btClarice.transform.Find("BT_Pers_Clarice").gameObject.activeSelf);
+		Assert.True(c.target.activeSelf && c.btClarice.gameObject.activeSelf);
 		Host.Run(1.5f);
 		Assert.True(AppPrefs.GetInt("_clarice_") == 1 && !bloco.enabled && Host.Errors.Count == 0);
 		Cena.Monta(prefs, x => a = Medieval(x)); // next start: no fight

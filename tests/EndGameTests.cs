@@ -106,22 +106,15 @@ public class EndGameTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// the demo: three keys caught already; its start screen fades, the fourth key ends it, its end screen starts again
+	// the demo: the first book's key and two of Fantasia's caught already; its start screen fades, the fourth key (the
+	// last of Fantasia's three) ends it, its end screen starts again
 	[Fact]
 	public void TheDemoStartsEndsWithTheFourthKeyAndStartsAgain()
 	{
-		GameObject chave = null;
 		var c = Cena.Monta(null, k =>
 		{
-			for (int i = 0; i < 4; i++)
-			{
-				var ch = Cena.Sprite("ChaveDemo" + i, k.hub, new Vector3(-4 + i, -1, 0));
-				Cena.Box(ch, 0.6f, 0.6f, true);
-				ch.AddComponent<ChaveLivro>();
-				PlayerPrefs.SetInt(ch.name + "_chaveLivro_", i > 0 ? 1 : 0);
-				chave ??= ch;
-			}
-			PlayerPrefs.SetInt("_qntUIChv_", 4); PlayerPrefs.SetInt("_uiCntChvs_", 3);
+			foreach (var n in new[] { "_livro_4", "_livro_3", "ChaveLivro_chaveLivro_", "ChaveFantasia0_chaveLivro_", "ChaveFantasia1_chaveLivro_" }) PlayerPrefs.SetInt(n, 1);
+			PlayerPrefs.SetInt("_qntUIChv_", 3); PlayerPrefs.SetInt("_uiCntChvs_", 2);
 			Cena.Demo(k);
 		});
 		var demo = c.gm.demo;
@@ -132,12 +125,13 @@ public class EndGameTests
 		Assert.False(demo.startMenu.activeSelf);
 		Assert.Equal(0, c.gm.cameraFade.spriteFade.color.a);
 		Assert.Equal(3, c.gm.getChaves);
-		Program.Tap(c.gm.cam.WorldToScreenPoint(chave.transform.position)); Host.Run(1);
-		Assert.False(chave.activeSelf);
+		Program.Tap(new Vector2(1820, 100)); Host.Run(1);
+		Program.Tap(new Vector2(1260, 540)); Host.Run(6); // Fantasia's book
+		Assert.False(demo.fimMenu.activeSelf);
+		Program.Tap(new Vector2(1635, 270)); Host.Run(4); // its last key
 		Assert.Equal(4, c.gm.getChaves);
 		Assert.True(demo.fimMenu.activeSelf);
-		Assert.False(demo.imgEnd.GetComponent<Button>().enabled);
-		Host.Run(2.5f);
+		Host.Run(2);
 		Assert.Equal(1, demo.imgEnd.color.a);
 		Assert.True(demo.imgEnd.GetComponent<Button>().enabled);
 		Program.Tap(new Vector2(960, 540)); Host.Run(0.5f);

@@ -38,7 +38,7 @@ public class ItemTests
 	{
 		var go = Cena.Sprite(nome, x.mundo, pos, "cadeado", Cena.Toque);
 		Cena.Box(go, 1, 1, true);
-		Cena.Muro(go, pos, 0.6f, 0.6f);
+		Cena.Muro(go, pos, 0.6f, 0.6f, Cena.Base);
 		var k = go.AddComponent<CadeadoClass>();
 		k.anim = go.AddComponent<Animator>();
 		var pas = Cena.Obj("Passagem" + nome, x.mundo, pos + new Vector3(0, -10, 0));
@@ -65,7 +65,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void ATapPicksAnItemUpAndItFollowsTimo()
+	public void ATapPicksAnItemUpAndADragFromBesideTimoPutsItDown()
 	{
 		Piratas();
 		Program.Tap(Tela(c.item.transform.position));
@@ -74,17 +74,22 @@ public class ItemTests
 		Assert.False(c.item.GetComponent<SpriteRenderer>().enabled);
 		Host.Run(4);
 		Assert.True(Vector2.Distance(ui.transform.position, c.timo.transform.position) < 2.2f);
+		Leva(ui.gameObject, new Vector3(2.5f, -2.5f, 0)); // onto a wall: back beside Timo
+		Assert.True(Segue(c.item) && !c.item.GetComponent<SpriteRenderer>().enabled);
+		Host.Run(2);
+		Leva(ui.gameObject, Cad); // onto the padlock: the passage opens
+		Assert.True(c.cadeado.GetComponent<CadeadoClass>().hasPlacedObject && c.passagem.GetComponent<PassagemTrigger>().actvated);
 		Ok();
 	}
 
 	[Fact]
 	public void ADragDropsAnItemWhereLetGoUnlessTheSpotIsBlocked()
 	{
-		Piratas(x => Cena.Box(Cena.Obj("Pedra", x.mundo, new Vector3(-1, 1, 0), "Untagged", 10), 1, 1, false));
+		Piratas();
 		Leva(c.item, new Vector3(-1, -2, 0));
 		Assert.Equal(new Vector2(-1, -2), (Vector2)c.item.transform.position);
 		Assert.True(c.item.GetComponent<SpriteRenderer>().enabled && Caixa(c.item.transform));
-		Leva(c.item, new Vector3(-1, 1, 0));
+		Leva(c.item, new Vector3(2.5f, -2.5f, 0)); // a wall
 		Host.Run(1);
 		Assert.Equal(new Vector2(-1, -2), (Vector2)c.item.transform.position);
 		Ok();

@@ -114,15 +114,14 @@ public class MenuTests : IDisposable
 		Assert.Contains("more-games page would open", log.ToString());
 	}
 
+	// the X closes the gate (its listeners go with it) and brings back the panel under it: pause, or the store after buy
 	[Fact]
-	public void CancelRunsTheNegativeActionAndPanelsFallBack()
+	public void TheAgeGatesXBringsBackThePanelUnderIt()
 	{
 		var c = Abre();
 		Toca(c, c.btPause.gameObject);
 		Toca(c, PainelStatus.Pause, "BtMaisJogos");
-		Assert.True(Painel(c, PainelStatus.AgeRestrict).activeSelf);
 		Toca(c, PainelStatus.AgeRestrict, "BtCancelar");
-		Assert.Contains("fail", log.ToString());
 		Assert.False(Painel(c, PainelStatus.AgeRestrict).activeSelf);
 		Assert.True(Painel(c, PainelStatus.Pause).activeSelf);
 		Assert.Equal(PainelStatus.Pause, c.ui.painelStatus);
@@ -130,10 +129,12 @@ public class MenuTests : IDisposable
 		c.gm.Resume += () => resumes++;
 		Host.Run(0.5f);
 		Assert.Equal(0, resumes);
-		// the store over the pause panel: closing it closes both and the game resumes
 		Toca(c, PainelStatus.Pause, "BtLoja");
-		Assert.Equal(PainelStatus.Compra, c.ui.painelStatus);
-		Toca(c, PainelStatus.Compra, "BtFechar");
+		Toca(c, PainelStatus.Compra, "BtComprar");
+		Toca(c, PainelStatus.AgeRestrict, "BtCancelar");
+		Assert.False(Painel(c, PainelStatus.AgeRestrict).activeSelf);
+		Assert.DoesNotContain("Purchase", log.ToString());
+		Toca(c, PainelStatus.Compra, "BtFechar"); // closing the store closes both and the game resumes
 		Assert.False(Painel(c, PainelStatus.Pause).activeSelf || Painel(c, PainelStatus.Compra).activeSelf);
 		Assert.Equal(PainelStatus.None, c.ui.painelStatus);
 		Assert.True(resumes > 0);

@@ -37,7 +37,7 @@ public class NpcTests : IDisposable
 		item = Item(c, itemName, new Vector3(-3, -2, 0));
 		var go = Cena.Sprite("Cadeado8", c.hub, Meio, "cadeado", Cena.Toque);
 		Cena.Box(go, 1, 1, true);
-		Cena.Muro(go, Meio, 0.6f, 0.6f);
+		Cena.Muro(go, Meio, 0.6f, 0.6f, Cena.Base);
 		cad = go.AddComponent<CadeadoClass>();
 		cad.perfectObject = item; cad.anim = go.AddComponent<Animator>();
 	}
@@ -269,7 +269,7 @@ public class NpcTests : IDisposable
 		Cena.Box(quem.gameObject, 0.8f, 0.8f, true);
 		var n = Cena.Sprite("Ninho", c.hub, new Vector3(2, -2, 0), "cadeado", Cena.Toque);
 		Cena.Box(n, 1, 1, true);
-		Cena.Muro(n, n.transform.position, 0.6f, 0.6f);
+		Cena.Muro(n, n.transform.position, 0.6f, 0.6f, Cena.Base);
 		n.AddComponent<InputAccelerometer>().limit = new Vector2(2, 10);
 		chave = Cena.Sprite("ChaveNinho", n, new Vector3(2, -1, 0));
 		chave.AddComponent<Animator>().enabled = false;

@@ -7,7 +7,7 @@ using Xunit;
 public class WalkTests
 {
 	static void Tap(Cena c, Vector3 world) => Program.Tap(c.gm.cam.WorldToScreenPoint(world));
-	static void Tap(Button bt) => Program.Tap(GameMaster.Instance.cam.WorldToScreenPoint(bt.transform.position));
+	static void Tap(Component bt) => Program.Tap(GameMaster.Instance.cam.WorldToScreenPoint(bt.transform.position));
 	static bool Control(Cena c) => c.target.GetComponent<TargetMover_Touch>().onlyOnDoubleClick;
 	static Animator Anim(GameObject p) => p.GetComponent<PlayerController>().anim;
 
@@ -18,7 +18,7 @@ public class WalkTests
 	}
 
 	// the switch as the host's animation controller plays it: the switch state on layer 1, then Idle
-	static void Switch(Cena c, Button bt, string state)
+	static void Switch(Cena c, Component bt, string state)
 	{
 		Tap(bt);
 		Anim(c.gm.activatedPlayer).Play(state, 1);
@@ -34,7 +34,7 @@ public class WalkTests
 		Cena.Muro(x.hub, new Vector3(0, 3, 0), 0.5f, 4); Cena.Muro(x.hub, new Vector3(0, -3, 0), 0.5f, 4);
 		var cad = Cena.Sprite("CadeadoClarice", x.hub, Vector3.zero, "cadeado", Cena.Toque);
 		Cena.Box(cad, 2, 2, true);
-		Cena.Muro(cad, Vector3.zero, 0.5f, 2);
+		Cena.Muro(cad, Vector3.zero, 0.5f, 2, Cena.Base);
 		Cena.Set(cad.AddComponent<CadeadoClass>(), "needClarice", true);
 		var j = cad.AddComponent<ClariceJumpTrigger>();
 		j.xPos = xPos; j.yPos = yPos;
@@ -234,6 +234,8 @@ public class WalkTests
 				Assert.Equal(new Vector2(2, 0), (Vector2)j.destinationPos.position);
 				Assert.Equal(180, anim.GetFloat("direction"));
 				Assert.Contains(c.clarice.GetComponent<PlayerController>().audioScript.efeitos[4], Host.Played);
+				Tap(c.btTimo); Tap(c.btClarice); // either portrait: no switch during the jump
+				Assert.Same(c.clarice, c.gm.activatedPlayer);
 			}
 			if (anim.GetBool("endJump") && !pousou) { pousou = true; anim.Play("PousoJump", 1); }
 		});

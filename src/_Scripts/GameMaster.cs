@@ -28,8 +28,8 @@ public class GameMaster : MonoBehaviour
     public SoundController soundController;
     public UIController uiController;
     public Button changeCharacter;
-    public Button btTimo;
-    public Button btClarice;
+    public Image btTimo;
+    public Image btClarice;
 
     //indexados por (int)WORLD
     public List<GameObject> worlds = new List<GameObject>();

@@ -312,7 +312,7 @@ namespace UnityEngine
 		static object Remap(object v, Dictionary<Object, Object> map)
 		{
 			if (v is Object o) return map.TryGetValue(o, out Object m) ? m : v;
-			if (v is Events.ICopy ev) return ev.Copy();
+			if (v is Events.ICopy ev) return ev.Copy(o => Remap(o, map));
 			if (v is Array a)
 			{
 				Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);

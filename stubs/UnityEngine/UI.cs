@@ -35,13 +35,14 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	// Instantiate gives a copied object its own event, with the same listeners (the scene's wiring).
-	internal interface ICopy { object Copy(); }
+	// Instantiate gives a copied object its own event, with the same listeners (the scene's wiring); a listener that is a
+	// method of an object inside the copy is pointed at the copy's, as Unity does with the persistent calls.
+	internal interface ICopy { object Copy(Func<object, object> remap); }
 
 	public class UnityEvent : ICopy
 	{
 		List<UnityAction> calls = new List<UnityAction>();
-		object ICopy.Copy() { UnityEvent e = (UnityEvent)MemberwiseClone(); e.calls = new List<UnityAction>(calls); return e; }
+		object ICopy.Copy(Func<object, object> remap) { UnityEvent e = (UnityEvent)MemberwiseClone(); e.calls = calls.ConvertAll(a => a.Target is Object t ? (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), remap(t), a.Method) : a); return e; }
 		public void AddListener(UnityAction call) => calls.Add(call);
 		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
@@ -50,7 +51,7 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : ICopy
 	{
 		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-		object ICopy.Copy() { UnityEvent<T0> e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
+		object ICopy.Copy(Func<object, object> remap) { UnityEvent<T0> e = (UnityEvent<T0>)MemberwiseClone(); e.calls = new List<UnityAction<T0>>(calls); return e; }
 		public void AddListener(UnityAction<T0> call) => calls.Add(call);
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
 	}
@@ -82,7 +83,8 @@ namespace UnityEngine.EventSystems
 			return results;
 		}
 
-		// The input module: a touch that begins and ends on the same enabled Button or Toggle clicks it.
+		// The input module: a touch that begins on a UI object sends the pointer-down of its EventTrigger, and one that
+		// begins and ends on the same Button or Toggle clicks it; each goes to the nearest enabled handler up the hierarchy.
 		UI.Selectable pressed;
 		void Update()
 		{
@@ -90,9 +92,15 @@ namespace UnityEngine.EventSystems
 			Touch t = Input.GetTouch(0);
 			if (t.phase != TouchPhase.Began && t.phase != TouchPhase.Ended) return;
 			List<RaycastResult> hits = RaycastAll(t.position);
-			UI.Selectable s = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<UI.Selectable>() : null;
-			if (s != null && !s.enabled) s = null;
-			if (t.phase == TouchPhase.Began) { pressed = s; return; }
+			GameObject top = hits.Count > 0 ? hits[0].gameObject : null;
+			UI.Selectable s = Handler<UI.Selectable>(top);
+			if (t.phase == TouchPhase.Began)
+			{
+				pressed = s;
+				EventTrigger et = Handler<EventTrigger>(top);
+				if (et != null) foreach (EventTrigger.Entry e in et.triggers) if (e.eventID == EventTriggerType.PointerDown) e.callback.Invoke();
+				return;
+			}
 			if (s != null && s == pressed)
 			{
 				if (s is UI.Button b) b.onClick.Invoke();
@@ -100,6 +108,31 @@ namespace UnityEngine.EventSystems
 			}
 			pressed = null;
 		}
+
+		static T Handler<T>(GameObject g) where T : Behaviour
+		{
+			for (Transform p = g != null ? g.transform : null; p != null; p = p.parentT)
+			{
+				T h = p.GetComponent<T>();
+				if (h != null && h.enabled) return h;
+			}
+			return null;
+		}
+	}
+
+	// The events that the scene wires on a UI object (Unity's EventTrigger); the input module sends PointerDown.
+	public enum EventTriggerType { PointerDown }
+
+	public class EventTrigger : MonoBehaviour
+	{
+		public class TriggerEvent : Events.UnityEvent { }
+		public class Entry : Events.ICopy
+		{
+			public EventTriggerType eventID;
+			public TriggerEvent callback = new TriggerEvent();
+			object Events.ICopy.Copy(Func<object, object> remap) => new Entry { eventID = eventID, callback = (TriggerEvent)((Events.ICopy)callback).Copy(remap) };
+		}
+		public List<Entry> triggers = new List<Entry>();
 	}
 
 	public class PointerEventData
@@ -187,7 +220,7 @@ namespace UnityEngine.UI
 			Vector3 s = rt.lossyScale, c = rt.position;
 			Vector3 a = cam.WorldToScreenPoint(c - new Vector3(rt.sizeDelta.x * s.x, rt.sizeDelta.y * s.y) / 2);
 			Vector3 b = cam.WorldToScreenPoint(c + new Vector3(rt.sizeDelta.x * s.x, rt.sizeDelta.y * s.y) / 2);
-			return p.x >= Math.Min(a.x, b.x) && p.x <= Math.Max(a.x, b.x) && p.y >= Math.Min(a.y, b.y) && p.y <= Math.Max(a.y, b.y);
+			return a.x != b.x && a.y != b.y && p.x >= Math.Min(a.x, b.x) && p.x <= Math.Max(a.x, b.x) && p.y >= Math.Min(a.y, b.y) && p.y <= Math.Max(a.y, b.y);
 		}
 	}
 }
