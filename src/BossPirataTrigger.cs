@@ -87,7 +87,7 @@ public class BossPirataTrigger : MonoBehaviour
 
         StartCoroutine(GameMaster.Instance.events.Focus(2f, maxCameraPos));
         StartCoroutine(boundCamera.ChangeZoom(cameraZoom));
-        bossPirata.GetComponent<BossPirata>().shotFire = false;
+        bossPirata.GetComponent<BossPirata>().shotFire = true;
 
         while (!startBattle)
         {

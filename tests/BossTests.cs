@@ -140,19 +140,24 @@ public class BossTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// the pirate arena: the boss, its cannons, marks, ball, medallion, bridge; two levers and their statues, the statue
-	// `comObjeto` (0 left, 1 right) holding its object
+	// the pirate arena: the boss, its cannons, marks, ball, medallion, bridge; the shots' spots posTiro[1..4], the left
+	// statue's row (1, 3) above the right one's (2, 4); two levers and their statues, the statue `comObjeto` (0 left, 1 right)
+	// holding its object
 	static BossPirata Pirata(Cena c, int comObjeto)
 	{
 		var m = c.mundo;
 		m.SetActive(true); c.hub.SetActive(false); c.gm.worldNow = WORLD.Piratas;
-		var boss = Cena.Sprite("BossPirata", m, new Vector3(0.5f, 0, 0), "boss");
+		var boss = Cena.Sprite("BossPirata", m, Vector3.zero, "boss");
 		Cena.Box(boss, 1, 1, false);
 		boss.AddComponent<Animator>(); boss.AddComponent<DesequilibraPlayerPirata>();
 		var p = boss.AddComponent<BossPirata>();
-		p.health = 2; p.speed = 1; p.timeWaitBetweenShots = 6; p.pirataTrigger = new List<BossPirataTrigger>(); p.alavanca_Boss = new List<Alavanca_BossPirata>();
-		p.canhaoEsquerdo = T(m, -0.3f, -0.8f); p.canhaoDireito = T(m, 1.3f, -0.8f);
-		for (int i = 0; i < 5; i++) { p.posTiro.Add(T(m, 1.5f * i - 4, -3)); p.posMarca.Add(T(m, 1.5f * i - 4, -3.3f)); }
+		p.health = 2; p.speed = 1; p.timeWaitBetweenShots = 6; p.shotFire = false; p.pirataTrigger = new List<BossPirataTrigger>(); p.alavanca_Boss = new List<Alavanca_BossPirata>();
+		p.canhaoEsquerdo = T(m, -0.7f, -0.8f); p.canhaoDireito = T(m, 0.7f, -0.8f);
+		for (int i = 0; i < 5; i++)
+		{
+			float x = new[] { 0, -1.8f, -0.7f, 1.8f, 0.7f }[i], y = i % 2 == 1 ? -1.8f : -3.4f;
+			p.posTiro.Add(T(m, x, y)); p.posMarca.Add(T(m, x, y - 0.3f));
+		}
 		var bola = O(null, 0, 0, "BolaTiro");
 		var cc = bola.AddComponent<CircleCollider2D>(); cc.radius = 0.25f; cc.isTrigger = true;
 		bola.AddComponent<BolaTiro>().speed = 1;
@@ -166,17 +171,19 @@ public class BossTests
 		var ponte = O(m, 0.5f, -3);
 		for (int k = 0; k < 2; k++)
 		{
-			float y = 2 * k - 1;
-			var est = O(m, -1.5f, 2.5f * y);
-			O(est, -1.5f, 2.5f * y); Cena.Box(est, 1, 1, true);
-			est.AddComponent<CadeadoClass>().perfectObject = Item(m, k == comObjeto ? est.transform.position : new Vector3(-4, 3 * y, 0), WORLD.Piratas);
+			var pos = p.posTiro[1 + 3 * k].position; // its start: left 1, right 4
+			var est = Cena.Obj("Estatua", m, pos);
+			Cena.Obj("P", est, pos); Cena.Box(est, 0.8f, 0.8f, true);
+			S(est.AddComponent<CadeadoClass>(), "perfectObject", Item(m, k == comObjeto ? pos : new Vector3(-4, 6 * k - 3, 0), WORLD.Piratas),
+				"repeat", true); // keeps its collider once its object is in: the ball meets it
+			est.AddComponent<BolaCanhaoTrigger>();
 			var lv = Cena.Sprite(k == 0 ? "Alavanca_pirata_Esquerda" : "Alavanca_pirata_Direita", m, new Vector3(-5, 4 * k - 1.5f, 0), "cadeado", Cena.Toque);
 			Cena.Box(lv, 0.8f, 0.8f, true);
 			lv.AddComponent<FocusPoint>().time = 1;
 			var al = lv.AddComponent<Alavanca_BossPirata>();
 			p.alavanca_Boss.Add(al);
 			al.estatuaMove = est; al.distMin = 2;
-			al.pointsToMove = new List<GameObject> { O(m, -1.5f, 1.2f * y), O(m, -1.5f, 2.5f * y) };
+			al.pointsToMove = new List<GameObject> { p.posTiro[3 - k].gameObject, p.posTiro[1 + 3 * k].gameObject };
 			al.pointsToMove[0].transform.eulerAngles = new Vector3(0, 0, 30); // also the lever's angles
 			S(al, "alavancaToRotate", al.pointsToMove, "alavanca", O(lv, -5, 0), "nghtTween", new List<GameObject>(), "timeMove", 1f, "bossPirata", boss);
 			var tg = lv.AddComponent<BossPirataTrigger>();
@@ -187,25 +194,25 @@ public class BossTests
 		return p;
 	}
 
-	// a volley as the boss's animator plays it ("prepara", its event PreparaTiro, the mark, the shot at `lado`); then the
-	// ball is sent back at the boss (no script of the project does it: the host does)
-	static void Volley(BossPirata p, int lado)
+	// a volley as the boss's animator plays it ("prepara", its event PreparaTiro, the mark, the shot); a statue on the
+	// shot's spot holding its object sends the ball back (a life less), else the ball lands there: the boss's hit. The spot
+	static int Volley(BossPirata p)
 	{
 		var an = p.GetComponent<Animator>();
 		Assert.True(Ate(() => an.GetBool("preparaEsquerdo") || an.GetBool("preparaDireito"), 8));
 		string s = an.GetBool("preparaEsquerdo") ? "Esquerdo" : "Direito";
-		Assert.Equal(lado < 3, s == "Esquerdo");
 		an.ResetTrigger("prepara" + s); an.Play("prepara" + s, 0);
 		p.PreparaTiro();
 		Assert.True(Ate(() => an.GetBool("tiro" + s), 3));
 		an.ResetTrigger("tiro" + s); an.Play("idle_costas", 0);
-		Assert.Equal(p.posMarca[lado].position, p.marcaTiro.transform.position);
-		var bola = p.bolaCanhao.GetComponent<BolaTiro>();
-		Host.Run(1.1f);
-		Assert.Equal(p.posTiro[lado].position, bola.transform.position);
-		int vida = p.health;
-		bola.rebateu = true; bola.MoveDirection(p.gameObject);
-		Assert.True(Ate(() => p.health == vida - 1, 1.5f) && !bola.gameObject.activeSelf);
+		int lado = p.posMarca.FindIndex(t => t.position == p.marcaTiro.transform.position), vida = p.health;
+		var bola = p.bolaCanhao;
+		bool volta = p.alavanca_Boss.Exists(a => Vector2.Distance(a.estatuaMove.transform.position, p.posTiro[lado].position) < 0.1f
+			&& a.estatuaMove.GetComponent<CadeadoClass>().hasPlacedObject);
+		Assert.True(Ate(() => p.bolaCanhao == null, 3) && !bola.activeSelf && lado < 3 == (s == "Esquerdo"));
+		Host.Run(1); // a ball sent back has no other ending
+		Assert.Equal((volta ? vida - 1 : vida, !volta, !volta), (p.health, p.acertouTiro, bola.transform.position == p.posTiro[lado].position));
+		return lado;
 	}
 
 	[Fact]
@@ -218,38 +225,43 @@ public class BossTests
 		Toca(c, al); // too far: Timo walks up to it
 		Host.Run(1.5f);
 		Assert.Equal(0, al.point);
-		Toca(c, al); Toca(c, al); // near: the statue goes to its next point, once while it moves, the lever turns
+		Toca(c, al); Toca(c, al); // near: the statue goes to its next point (spot 2), once while it moves, the lever turns
 		Host.Run(1.2f);
-		Assert.Equal((al.pointsToMove[0].transform.position, 1), (al.estatuaMove.transform.position, al.point));
+		Assert.Equal((p.posTiro[2].position, 1), (al.estatuaMove.transform.position, al.point));
 		Assert.Equal(30, al.transform.GetChild(0).eulerAngles.z, 1);
 		Assert.True(tg.enabled && !p.alavanca_Boss[0].GetComponent<FocusPoint>().enabled); // its statue holds its object
 		Assert.True(Ate(() => p.gameObject.activeSelf && !tg.ponte.activeSelf, 4));
 		p.GetComponent<Animator>().Play("idle_costas", 0); // its entrance ends
-		Volley(p, 1); // first at the side of the statue without its object
+		Assert.Equal((1, 2), (Volley(p), p.health)); // first at the statue without its object: the boss is unhurt
+		Assert.Equal((2, 1), (Volley(p), p.health)); // then at the one holding it, by its lever's point: sent back
 		Assert.Equal(tg.maxCameraPos, c.gm.boundCamera.maxCameraPos);
 		Assert.True(Ate(() => c.target.activeSelf && !c.gm.evntClick.blockClick, 3)); // the player plays again
-		Volley(p, 2); // then at the statue holding its object, at its lever's first point
+		for (int i = 0; i < 30 && p.health > 0; i++) Volley(p); // then anywhere: spot 2 sends it back
 		Assert.True(Ate(() => !p.gameObject.activeSelf, 3));
 		Assert.True(p.medalhaoChave.activeSelf && p.medalhaoChave.GetComponent<ChaveLivro>().enabled);
 		Assert.Empty(Host.Errors);
 	}
 
-	// first at the side of the statue without its object (left 1, right 4), then at the one holding it, by its lever's
-	// point (left: 0 → 1, 1 → 3; right: 0 → 4, 1 → 2)
+	// the levers' points (statues where they left them): the first shot at the start spot of the statue without its
+	// object (left 1, right 4), lands; the second at the one holding it (left: 0 → 1, 1 → 3; right: 0 → 4, 1 → 2), sent back
 	[Theory]
-	[InlineData(0, 1, 4, 3)]
-	[InlineData(0, 0, 4, 1)]
-	[InlineData(1, 0, 1, 4)]
-	public void PirateBossAimsByTheStatues(int comObjeto, int ponto, int primeiro, int segundo)
+	[InlineData(0, 1, 0, 4, 3)] // the right statue, holding nothing, at spot 4
+	[InlineData(1, 1, 0, 1, 4)] // no statue at spot 1
+	[InlineData(0, 0, 1, 4, 1)] // no statue at spot 4
+	public void PirateBallComesBackFromTheStatueHoldingItsObject(int comObjeto, int pontoE, int pontoD, int primeiro, int segundo)
 	{
 		BossPirata p = null;
 		Cena.Monta(extra: x => p = Pirata(x, comObjeto));
 		Host.Run(2.5f);
-		p.alavanca_Boss[comObjeto].point = ponto;
-		p.health = 3; p.shotFire = false; p.gameObject.SetActive(true);
+		foreach (var al in p.alavanca_Boss)
+		{
+			al.point = al == p.alavanca_Boss[0] ? pontoE : pontoD;
+			al.estatuaMove.transform.position = al.pointsToMove[1 - al.point].transform.position;
+		}
+		p.health = 3; p.gameObject.SetActive(true);
 		p.GetComponent<Animator>().Play("idle_costas", 0);
-		Volley(p, primeiro);
-		Volley(p, segundo);
+		Assert.Equal((primeiro, 3), (Volley(p), p.health));
+		Assert.Equal((segundo, 2), (Volley(p), p.health));
 		Assert.Empty(Host.Errors);
 	}
 

@@ -21,6 +21,10 @@ public class BolaTiro : MonoBehaviour
             Destroy(nightTween.gameObject);
         }
         NightTweenParams paramsQReves = new NightTweenParams().Property(NTPropType.transformPosition,posGo.transform.position).Ease(ease);
+        if (!rebateu)
+        {
+            paramsQReves.OnFinish(() => { bossPirata.acertouTiro = true; gameObject.SetActive(false); bossPirata.bolaCanhao = null; });
+        }
         nightTween = NightTween.Create(gameObject, speed, paramsQReves);
     }
 
