@@ -114,6 +114,24 @@ public class MenuTests : IDisposable
 		Assert.Contains("more-games page would open", log.ToString());
 	}
 
+	// the game opens on the splash screen: once its logo has faded in, Play starts the game, Buy opens the store on top
+	[Theory]
+	[InlineData("BtJogar")]
+	[InlineData("BtCompra")]
+	public void TheSplashStartsTheGameOrOpensTheStore(string botao)
+	{
+		var c = Abre(extra: Cena.Abertura);
+		Assert.True(c.pnSplash.activeSelf && c.ui.splashScreen.logoPraia.color.a == 1);
+		Toca(c, PainelStatus.Splashscreen, botao);
+		Assert.False(c.pnSplash.activeSelf);
+		if (botao == "BtCompra") { Assert.Equal(PainelStatus.Compra, c.ui.painelStatus); Toca(c, PainelStatus.Compra, "BtFechar"); }
+		Assert.Equal(PainelStatus.None, c.ui.painelStatus);
+		Program.Tap(c.gm.cam.WorldToScreenPoint(new Vector3(-2, 1, 0)));
+		Host.Run(3);
+		Assert.True(Vector2.Distance(c.timo.transform.position, new Vector2(-2, 1)) < 0.3f);
+		Assert.Empty(Host.Errors);
+	}
+
 	// the X closes the gate (its listeners go with it) and brings back the panel under it: pause, or the store after buy
 	[Fact]
 	public void TheAgeGatesXBringsBackThePanelUnderIt()
