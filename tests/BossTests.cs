@@ -100,8 +100,10 @@ public class BossTests
 			Assert.True(Ate(() => a.bm.health == 2 - i, 15));
 		}
 		Action vitoria = () => an.Play(an.GetBool("vitoria") ? "Vitoria" : "Idle", 0); // Clarice's animator
-		Assert.True(Ate(() => !a.bm.gameObject.activeSelf, 20, vitoria));
-		Assert.True(Vector2.Distance(a.bm.transform.position, a.bm.deathWaypoint.position) < 0.3f);
+		a.bm.GetComponent<Animator>().runtimeAnimatorController.animationClips = new[] { new AnimationClip { name = "Death", length = 1 } };
+		Assert.True(Ate(() => Vector2.Distance(a.bm.transform.position, a.bm.deathWaypoint.position) < 0.3f, 20, vitoria));
+		Host.Run(0.5f); // its death clip plays before it goes
+		Assert.True(a.bm.gameObject.activeSelf && Ate(() => !a.bm.gameObject.activeSelf, 1, vitoria));
 		Assert.True(Ate(() => !a.ai.gameObject.activeSelf, 20, vitoria));
 		Assert.True(c.canvas.transform.Find("PainelTutorial").gameObject.activeSelf);
 		Assert.False(timo.presoGrade || timo.anim.GetBool("cantMove"));

@@ -235,6 +235,15 @@ public class ItemTests
 		Assert.Equal((Vector2)cad.transform.position, (Vector2)certo.transform.position);
 	}
 
+	[Fact]
+	public void AWrongItemGoesBackWithAOneFrameHintInAWorldWithNoAnalytics()
+	{
+		Regra((k, i) => { Dica(k.gameObject, 1).imgsDicasAnim.RemoveAt(1); Cena.Set(k, "needCut", true); UnityEngine.Object.Destroy(k.transform.parent.GetComponent<AnalyticsInfos>()); });
+		Poe(errado, cad);
+		Assert.True(Segue(errado.gameObject) && Balao(c.timo).enabled && !pt.actvated);
+		Ok();
+	}
+
 	[Theory]
 	[InlineData("needFire", "fire")]
 	[InlineData("needWater", "fullWater")]

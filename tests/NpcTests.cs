@@ -210,7 +210,12 @@ public class NpcTests : IDisposable
 	public void MermaidTakesTheCrownAndStopsHinting()
 	{
 		sereiaNPC n = null;
-		Monta(x => n = Bicho<sereiaNPC>(x, "Sereia", new Vector3(3, -2, 0)));
+		Monta(x =>
+		{
+			n = Bicho<sereiaNPC>(x, "Sereia", new Vector3(3, -2, 0));
+			var mudo = Cena.Obj("Mudo", x.hub, Spot); // beside her, an NPC of the same padlock with no hint
+			mudo.AddComponent<Animator>(); mudo.AddComponent<baseNPC>().cadeadoClass = cad;
+		});
 		Solta();
 		Host.Run(2);
 		Assert.True(n.anim.GetBool("coroa"));

@@ -34,11 +34,11 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get; } = new AnimationClip[0];
+		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; // the scene sets them
 	}
 
 	public class AnimationClip : Object
 	{
-		public float length { get; }
+		public float length { get; set; }
 	}
 }

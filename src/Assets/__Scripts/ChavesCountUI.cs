@@ -308,7 +308,7 @@ public class ChavesCountUI : MonoBehaviour
         yield return new WaitForSeconds(2);
         gm.events.StopAllCoroutines();
 
-        AppPrefs.SetInt("_uiCntChvs_", 0);
+        AppPrefs.SetInt("_uiCntChvs_", count);
 
         /// <summary>
         /// EVENTOS FINAIS, CALLBACK E SAVE

@@ -26,6 +26,7 @@ public class BossMedieval : BossClass {
     private bool endPhase;
     private bool actvVasos;
     private int valueVasos;    
+    private bool waiting;
 
     private BoxCollider2D boxCollider;
     private AIDestinationSetter aiDestination;
@@ -77,7 +78,11 @@ public class BossMedieval : BossClass {
 
     protected override void IdleState()
     {
-        StartCoroutine(WaitSomeSeconds());
+        if (!waiting)
+        {
+            waiting = true;
+            StartCoroutine(WaitSomeSeconds());
+        }
     }
 
     IEnumerator WaitSomeSeconds()
@@ -87,6 +92,7 @@ public class BossMedieval : BossClass {
         if (!endPhase)
         {
             yield return new WaitForSeconds(1);
+            waiting = false;
             stateAtual = StateBoss.Move;
         }
         else
@@ -247,7 +253,7 @@ public class BossMedieval : BossClass {
             }
         }
 
-        yield return new WaitForEndOfFrame();
+        yield return new WaitForSeconds(clipTime);
 
         if (endPhase)
         {

@@ -642,7 +642,8 @@ public class CadeadoClass : MonoBehaviour {
                 else if (!other.GetComponent<ChaveClass>().resetinPos &&
                     !other.GetComponent<ChaveClass>().cadeadoIN)
                 {
-                    transform.GetComponentInParent<AnalyticsInfos>().cadeadosIncorretos++;
+                    if (transform.GetComponentInParent<AnalyticsInfos>())
+                        transform.GetComponentInParent<AnalyticsInfos>().cadeadosIncorretos++;
                     other.GetComponent<ChaveClass>().resetinPos = true;
                     other.GetComponent<ChaveClass>().seguindoPlayer = true;
                     other.GetComponent<ChavePosition>().posLocal = Vector3.zero;

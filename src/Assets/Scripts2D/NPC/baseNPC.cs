@@ -61,7 +61,7 @@ public class baseNPC : MonoBehaviour
     {
         if(cadeadoClass && cadeadoClass.hasPlacedObject == false)
         {
-            if (balaoTip.enabled)
+            if (balaoTip && balaoTip.enabled)
             {
                 anim.SetBool("talk", true);
                 time = 0;

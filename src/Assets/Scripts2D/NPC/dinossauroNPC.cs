@@ -72,7 +72,7 @@ public class dinossauroNPC : MonoBehaviour
         {
             StartCoroutine(FindPathPlayer());
 
-            if(distObj < minDist)
+            if(distObj < minDist && !lerp_Modify.enabled)
             {
                 destinationSetter.target = atraiNPC.transform;
                 lerp_Modify.enabled = true;

@@ -96,7 +96,7 @@ public class Tips : MonoBehaviour
             time += Time.deltaTime;
             if (time > 0.2f)
             {
-                balao.img = imgsDicasAnim[imgChange];
+                balao.img = imgsDicasAnim[imgChange % imgsDicasAnim.Count];
                 imgChange++;
                 if (imgChange > imgsDicasAnim.Count - 1)
                 {
