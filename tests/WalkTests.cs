@@ -167,8 +167,10 @@ public class WalkTests
 		Assert.InRange(c.gm.cam.orthographicSize, 4.3f, 4.7f);
 		Host.Run(1.5f);
 		Assert.Equal(5, c.gm.cam.orthographicSize);
-		b.StartCoroutine(b.ChangeZoom(3));                       // in: at once
-		Host.Frame();
+		b.StartCoroutine(b.ChangeZoom(3));                       // in: step by step too
+		Host.Run(1);
+		Assert.InRange(c.gm.cam.orthographicSize, 4.3f, 4.7f);
+		Host.Run(3.5f);
 		Assert.Equal(3, c.gm.cam.orthographicSize);
 	}
 

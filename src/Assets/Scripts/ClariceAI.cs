@@ -84,7 +84,7 @@ public class ClariceAI : BossClass
         {
             AnimatorStateInfo stateInfo = anim.GetCurrentAnimatorStateInfo(0);
 
-            if (!stateInfo.IsName("Attack") || !anim.GetCurrentAnimatorStateInfo(0).IsName("Movimento"))
+            if (!stateInfo.IsName("Attack") && !anim.GetCurrentAnimatorStateInfo(0).IsName("Movimento"))
             {
                 if (!moving)
                 {

@@ -62,7 +62,7 @@ public class demoJalvavan : MonoBehaviour
     {
         float elapsedTime = 0;
 
-        imgStart.color = fadeColorOut;
+        imgEnd.color = fadeColorOut;
         Color color = fadeColorOut;
 
         while (elapsedTime < fadeTime)

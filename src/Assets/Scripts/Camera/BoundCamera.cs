@@ -162,7 +162,7 @@ public class BoundCamera : MonoBehaviour
         float valueRatio = CalcRatioZoom(value);
 
         Debug.Log(valueRatio);
-        while (GetComponent<Camera>().orthographicSize < valueRatio)
+        while (GetComponent<Camera>().orthographicSize != valueRatio)
         {
             GetComponent<Camera>().orthographicSize = Mathf.MoveTowards(GetComponent<Camera>().orthographicSize, valueRatio, Time.deltaTime * 0.5f);
             yield return waitFrame;

@@ -50,7 +50,7 @@ public class SceneAnimator : MonoBehaviour
                 else
                 {
                     timer = 0;
-                    qnt = Random.Range(1, qntMaxAnim);
+                    qnt = Random.Range(1, qntMaxAnim + 1);
                 }
             }
 

@@ -165,8 +165,9 @@ public class UIController : MonoBehaviour {
                             d += 0.05f;
                         }
 
+                        int livro = i;
                         NightTweenParams param = new NightTweenParams().Property(NTPropType.rectTransformScale, Vector3.one).Delay(d).OnFinish(() => {
-                            if (i <= 0) {
+                            if (livro <= 0) {
                                 actv = false;
                             }
                         })

@@ -48,7 +48,7 @@ public class cavaleiroNPC : baseNPC
                 anim.SetTrigger("voa");
             }
 
-            while (anim.GetCurrentAnimatorStateInfo(0).IsName("voa") == false)
+            while (anim && anim.GetCurrentAnimatorStateInfo(0).IsName("voa") == false)
             {
                 yield return waitFrame;
             }

@@ -121,7 +121,7 @@ public class npcController : MonoBehaviour
         while (destinationSetter.ai.reachedEndOfPath == false)
         {
             yield return waitFrame;
-            anim.SetBool("moving", canMove);
+            if (anim != null) anim.SetBool("moving", canMove);
             Debug.Log("waiting");
         }
 

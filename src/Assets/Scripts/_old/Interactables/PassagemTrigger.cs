@@ -173,6 +173,10 @@ public class PassagemTrigger : MonoBehaviour
 
         AppPrefs.SetInt(gameObject.name, 0);
         boxCollider2D.enabled = true;
+        foreach (Transform item in blockPassage.transform)
+        {
+            item.GetComponent<BoxCollider2D>().enabled = true;
+        }
         if (moveBlockTo)
         {
             NightTweenParams tweenParams = new NightTweenParams().Property(NTPropType.transformLocalPosition, blockIniPos).Ease(ease);
