@@ -19,6 +19,9 @@ public static class Program
 		{
 			var p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (p.Length == 0) continue;
+			// too few numbers, or one that is no number: the usage, as for an unknown command
+			int n = p[0] == "tap" ? 3 : p[0] == "drag" ? 5 : 2;
+			if (p.Length < n || !Array.TrueForAll(p[1..n], s => float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _))) p[0] = "?";
 			float F(int i) => float.Parse(p[i], CultureInfo.InvariantCulture);
 			switch (p[0])
 			{

@@ -74,6 +74,9 @@ public class ItemTests
 		Assert.False(c.item.GetComponent<SpriteRenderer>().enabled);
 		Host.Run(4);
 		Assert.True(Vector2.Distance(ui.transform.position, c.timo.transform.position) < 2.2f);
+		Host.touches = new List<Touch> { new Touch { position = Tela(ui.transform.position) } }; // pressed, then gone with no end
+		Host.Frame(); Host.touches.Clear(); Host.Run(1);
+		Ok();
 		Leva(ui.gameObject, new Vector3(2.5f, -2.5f, 0)); // onto a wall: back beside Timo
 		Assert.True(Segue(c.item) && !c.item.GetComponent<SpriteRenderer>().enabled);
 		Host.Run(2);

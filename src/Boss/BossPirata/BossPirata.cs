@@ -275,7 +275,7 @@ public class BossPirata : BossClass
     {
         if (ladoAtirar <= 0)
         {
-            int rand1 = Random.Range(1, 40);
+            int rand1 = Random.Range(1, 41);
 
             if (rand1 >= 1 && rand1 <= 10)
             {

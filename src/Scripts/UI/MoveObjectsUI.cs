@@ -59,6 +59,7 @@ public class MoveObjectsUI : MonoBehaviour {
     public Vector2 lastTouchPosition;
 
     private Vector2 temp;
+    private Vector2 velocity;
     private RectTransform CanvasRect;
     private Vector2 ViewportPosition;
     private Vector2 WorldObject_ScreenPosition; //now you can set the position of the ui element
@@ -188,8 +189,7 @@ public class MoveObjectsUI : MonoBehaviour {
 
     }
     void FollowMouse() {
-        Touch touch = Input.GetTouch(0);
-        if (touch.phase == TouchPhase.Moved) {
+        if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved) {
             //Pega a posição do mouse na cena
             Vector3 clickedPos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
 
@@ -207,6 +207,7 @@ public class MoveObjectsUI : MonoBehaviour {
                         gameMaster.uiController.AtivaListaLivros();
                     }
                     overMenu = true;
+                    break;
                 }
                 else {
                     overMenu = false;
@@ -277,7 +278,6 @@ public class MoveObjectsUI : MonoBehaviour {
         StartCoroutine(ScaleObject());
 
         //Faz o objeto ir a direção do player
-        Vector2 velocity = new Vector2();
         if (!lockCamera) {
             this.transform.position = Vector2.SmoothDamp(transform.position, posFloat, ref velocity, Time.deltaTime * 6f);
         }
@@ -351,6 +351,7 @@ public class MoveObjectsUI : MonoBehaviour {
                             else {
                                 reset = true;
                             }
+                            break;
                         } else if (detect[i].gameObject.GetComponent<CadeadoClass>() && detect[i].gameObject.GetComponent<CadeadoClass>().hasPlacedObject) {
                             //Checa se o objeto segue o player
                             if (!chaveClass.seguindoPlayer) {
@@ -367,6 +368,7 @@ public class MoveObjectsUI : MonoBehaviour {
                             else {
                                 reset = true;
                             }
+                            break;
                         }
                     }
                     if (breakFunction) {
@@ -586,6 +588,8 @@ public class MoveObjectsUI : MonoBehaviour {
     // Caso o item seja colocado em um cadeado
     void ObjectInCadeado() {
         inputAccelerometer = clickedGO.GetComponent<InputAccelerometer>();
+        chaveClass = clickedGO.GetComponent<ChaveClass>();
+        spriteRenderer = clickedGO.GetComponent<SpriteRenderer>();
         //Ativa palpite
         if (!inputAccelerometer) {
             spriteRenderer.enabled = true;

@@ -306,12 +306,15 @@ public class EventClick : MonoBehaviour
             }
             if(chaveClass.fire && chaveClass.fireObject != null) {
 				copyList[j].transform.GetChild(0).gameObject.SetActive(true);
+				copyList[j].transform.GetChild(1).gameObject.SetActive(false);
 				chaveClass.fireObject.SetActive(false);
 			}else if(chaveClass.fullWater && chaveClass.waterObject != null) {
 				copyList[j].transform.GetChild(1).gameObject.SetActive(true);
+				copyList[j].transform.GetChild(0).gameObject.SetActive(false);
                 chaveClass.waterObject.SetActive(false);
 			}else {
                 copyList[j].transform.GetChild(0).gameObject.SetActive(false);
+                copyList[j].transform.GetChild(1).gameObject.SetActive(false);
             }
             
             if (objectClck.transform.childCount>0&&objectClck.transform.GetChild(0).GetComponentInChildren<BoxCollider2D>())
