@@ -308,6 +308,7 @@ public class BossPirata : BossClass
 
     protected override void HitState()
     {
+        stateAtual = StateBoss.Null;
         if (health <= 0)
         {
             StartCoroutine(Death());
