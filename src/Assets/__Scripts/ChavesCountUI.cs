@@ -215,11 +215,11 @@ public class ChavesCountUI : MonoBehaviour
 
         foreach (Transform field in gm.activatedPlayer.transform)
         {
-            foreach (Transform dummy in field.transform)
+            foreach (Transform child in field.transform)
             {
-                if (dummy.name == "Chave_Anim")
+                if (child.name == "Chave_Anim")
                 {
-                    maoTimo = dummy.gameObject;
+                    maoTimo = child.gameObject;
                     break;
                 }
             }
@@ -249,9 +249,9 @@ public class ChavesCountUI : MonoBehaviour
             newChave.transform.position = chavePos;
 
             menuChave.transform.GetChild(count - 1).GetComponent<Image>().color = staticNotCatched;
-            foreach(Transform dummy1 in menuChave.transform.GetChild(count - 1).transform)
+            foreach(Transform child in menuChave.transform.GetChild(count - 1).transform)
             {
-                dummy1.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }            
 
             worldNow = gm.worldNow;

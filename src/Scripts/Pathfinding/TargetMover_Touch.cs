@@ -15,8 +15,8 @@ namespace Pathfinding {
 		public bool use2D;
 		public bool notUI;
 
-		AIPath[] ais2;
-		private Camera cam; private List<AILerp_Modify> ais3 = new List<AILerp_Modify>();
+		AIPath[] aiPaths;
+		private Camera cam; private List<AILerp_Modify> playerLerps = new List<AILerp_Modify>();
 
         private GameMaster gm;
         private Animator anim;
@@ -27,12 +27,12 @@ namespace Pathfinding {
 
 		public void Start () {
 			cam = Camera.main;
-			ais2 = FindObjectsOfType<AIPath>();
+			aiPaths = FindObjectsOfType<AIPath>();
 			AILerp_Modify[] ais = FindObjectsOfType<AILerp_Modify>();
 			for(int i = 0; i < ais.Length; i++)
 			{
 				if(ais[i].tag == "Player")
-					ais3.Add(ais[i]);
+					playerLerps.Add(ais[i]);
 			}
             useGUILayout = false;
             gm = GameMaster.Instance;
@@ -54,8 +54,7 @@ namespace Pathfinding {
 			{
 				if(Input.touchCount > 0)
 				{
-					var touch2 = Input.GetTouch(0);
-					if (touch2.phase == TouchPhase.Began)
+					if (Input.GetTouch(0).phase == TouchPhase.Began)
 					{
 						if (!eventSystem.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
 							notUI = true;
@@ -143,21 +142,21 @@ namespace Pathfinding {
 				target.position = pos;
 				if(onlyOnDoubleClick)
 				{
-					if(ais2 != null)
+					if(aiPaths != null)
 					{
-						for (int i = 0; i < ais2.Length; i++)
+						for (int i = 0; i < aiPaths.Length; i++)
 						{
-							if (ais2[i] != null && ais2[i].gameObject.activeSelf) ais2[i].SearchPath();
+							if (aiPaths[i] != null && aiPaths[i].gameObject.activeSelf) aiPaths[i].SearchPath();
 						}
 					}
-					if(ais3 != null)
+					if(playerLerps != null)
 					{
-						for (int i = 0; i < ais3.Count; i++)
+						for (int i = 0; i < playerLerps.Count; i++)
 						{
-							if (ais3[i] != null && ais3[i].gameObject.activeSelf)
+							if (playerLerps[i] != null && playerLerps[i].gameObject.activeSelf)
 							{
-                                ais3[i].canMove = true;
-								ais3[i].SearchPath();
+                                playerLerps[i].canMove = true;
+								playerLerps[i].SearchPath();
 							}
 						}
 					}
@@ -174,15 +173,15 @@ namespace Pathfinding {
 			if (hit && hit.collider != null) {
 				pos = position;
 				pos.z = 0;
-				if (ais2 != null) {
-					for (int i = 0; i < ais2.Length; i++) {
-						if (ais2[i] != null) ais2[i].SearchPath();
+				if (aiPaths != null) {
+					for (int i = 0; i < aiPaths.Length; i++) {
+						if (aiPaths[i] != null) aiPaths[i].SearchPath();
 					}
 				}
-				if (ais3 != null){
-					for(int i = 0; i < ais3.Count; i++)
+				if (playerLerps != null){
+					for(int i = 0; i < playerLerps.Count; i++)
 					{
-						if (ais3[i] != null) ais3[i].SearchPath();
+						if (playerLerps[i] != null) playerLerps[i].SearchPath();
 					}
 				}
 			}
