@@ -82,7 +82,7 @@ public class Cadeado_AcelerometerTrigger : CadeadoClass
                 tweenPos.Property(NTPropType.transformLocalPosition, newPosChave.localPosition).OnFinish(() =>
                 {
                     Debug.Log("Ativa anim");
-                    chave.transform.parent = GameMaster.Instance.worlds[3].transform;
+                    chave.transform.parent = GameMaster.Instance.worlds[(int)WORLD.Fantasia].transform;
                     chave.GetComponent<Animator>().enabled = true;
                     chave.GetComponent<Animator>().SetTrigger("actv");
                     chave = null;

@@ -53,7 +53,7 @@ public class UIController : MonoBehaviour {
 
     private void Start() {
         instance = this;
-        gm = (GameMaster)GameMaster.Instance;
+        gm = GameMaster.Instance;
         events = gm.events;
 
         //preenche a lista de livros
@@ -235,7 +235,7 @@ public class UIController : MonoBehaviour {
     public void MoreGamesButton() {
         AgeGatePopUp.ageGatePositive.AddListener(MoreGamesLoad);
         AgeGatePopUp.ageGateNegative.AddListener(MoreGamesAgeGateFailed);
-        ActvePainel(3);
+        ActvePainel((int)PainelStatus.AgeRestrict);
     }
 
     void MoreGamesLoad() {
@@ -312,30 +312,30 @@ public class UIController : MonoBehaviour {
             Destroy(uiClariceTween);
         }
 
-        NightTweenParams biggerUiTimoParams = new NightTweenParams().Ease(NightTween.EaseType.BackEaseIn);
-        NightTweenParams smallerUiClariceParams = new NightTweenParams().Ease(NightTween.EaseType.BackEaseIn);
+        NightTweenParams biggerUiParams = new NightTweenParams().Ease(NightTween.EaseType.BackEaseIn);
+        NightTweenParams smallerUiParams = new NightTweenParams().Ease(NightTween.EaseType.BackEaseIn);
 
         if (i == 0) {
-            biggerUiTimoParams.
+            biggerUiParams.
                 Property(NTPropType.rectTransformScale, Vector3.one).
                 Property(NTPropType.rectTransformAnchoredPosition, GameMaster.staticBtMaiorUI).
                 OnFinish(() => { gm.btTimo.transform.SetSiblingIndex(0); });
-            smallerUiClariceParams.
+            smallerUiParams.
                 Property(NTPropType.rectTransformScale, new Vector3(.8f, .8f, .8f)).
                 Property(NTPropType.rectTransformAnchoredPosition, GameMaster.staticBtMenorUI);
-            uiClariceTween = NightTween.Create(gm.btClarice.gameObject, 1f, biggerUiTimoParams);
-            uiTimoTween = NightTween.Create(gm.btTimo.gameObject, 1f, smallerUiClariceParams);
+            uiClariceTween = NightTween.Create(gm.btClarice.gameObject, 1f, biggerUiParams);
+            uiTimoTween = NightTween.Create(gm.btTimo.gameObject, 1f, smallerUiParams);
 
         } else {
-            biggerUiTimoParams.
+            biggerUiParams.
                 Property(NTPropType.rectTransformScale, Vector3.one).
                 Property(NTPropType.rectTransformAnchoredPosition, GameMaster.staticBtMaiorUI).
                 OnFinish(() => { gm.btClarice.transform.SetSiblingIndex(0); });
-            smallerUiClariceParams.
+            smallerUiParams.
                 Property(NTPropType.rectTransformScale, new Vector3(.8f, .8f, .8f)).
                 Property(NTPropType.rectTransformAnchoredPosition, GameMaster.staticBtMenorUI);
-            uiTimoTween = NightTween.Create(gm.btTimo.gameObject, 1f, biggerUiTimoParams);
-            uiClariceTween = NightTween.Create(gm.btClarice.gameObject, 1f, smallerUiClariceParams);
+            uiTimoTween = NightTween.Create(gm.btTimo.gameObject, 1f, biggerUiParams);
+            uiClariceTween = NightTween.Create(gm.btClarice.gameObject, 1f, smallerUiParams);
         }
     }
 
