@@ -277,8 +277,7 @@ public class Cena
 			uw.bt_PnLivros = btMochila; uw.posWorld = pos.transform; uw.worldButton = (WORLD)i;
 			uw.newUnlocked = UI("Novo", bt, new Vector2(80, 100), new Vector2(40, 40));
 			uw.newUnlocked.SetActive(false);
-			var b = bt;
-			button.onClick.AddListener(() => fade.ChangeWorld(b));
+			button.onClick.AddListener(() => fade.ChangeWorld(bt));
 			livros.Add(bt);
 			if (i == 5) ui.btHub = bt;
 		}

@@ -60,7 +60,6 @@ public class BossPirataTrigger : MonoBehaviour
     {
         WaitForSeconds wait = new WaitForSeconds(2f);
         WaitForSeconds waitASec = new WaitForSeconds(1f);
-        WaitForEndOfFrame waitFrame = new WaitForEndOfFrame();
 
         gm.activatedPlayer.GetComponent<PlayerController>().anim.SetBool("cantMove", true);
         gm.activatedPlayer.GetComponent<PlayerController>().anim.SetTrigger("surpreso");

@@ -33,7 +33,7 @@ public class ChaveLivro : MonoBehaviour
                 {
                     NightTweenParams npar = new NightTweenParams().Property(NTPropType.transformPosition, nextPos.position)
                         .OnFinish(() => { if (!GetComponent<BoxCollider2D>().enabled) GetComponent<BoxCollider2D>().enabled = true; }).Ease(ease);
-                    GameObject obj = NightTween.Create(gameObject, 1, npar);
+                    NightTween.Create(gameObject, 1, npar);
                 }
             }
         }

@@ -274,11 +274,11 @@ public class Events : MonoBehaviour
                     painelFeicao.SetActive(false);
                 }).Ease(NightTween.EaseType.BackEaseIn);
 
-                GameObject feicaoFinal = NightTween.Create(painelFeicao, 1, propFinish);
+                NightTween.Create(painelFeicao, 1, propFinish);
 
             }).Ease(NightTween.EaseType.BackEaseOut);
 
-        GameObject feicaoSprite = NightTween.Create(painelFeicao, 1, prop);
+        NightTween.Create(painelFeicao, 1, prop);
     }
 
     public void CallTutorial(string tutorial)
@@ -307,11 +307,11 @@ public class Events : MonoBehaviour
                         AppPrefs.SetInt(tutorial, 1);
                     }).Ease(NightTween.EaseType.BackEaseIn);
 
-                GameObject feicaoFinal = NightTween.Create(painelTutorial, 1, propFinish);
+                NightTween.Create(painelTutorial, 1, propFinish);
 
             }).Ease(NightTween.EaseType.BackEaseOut);
 
-        GameObject feicaoSprite = NightTween.Create(painelTutorial, 1, prop);
+        NightTween.Create(painelTutorial, 1, prop);
     }
 
     public void Test()

@@ -174,7 +174,7 @@ public class BoundCamera : MonoBehaviour
 
     public float CalcRatioZoom(float value)
     {
-        float screenRatio = (float)Screen.width / (float)Screen.height;
+        float screenRatio = (float)Screen.width / Screen.height;
         float ratio = 0f;
 
         if (screenRatio < canvasRatio)

@@ -517,7 +517,7 @@ public class CadeadoClass : MonoBehaviour {
                                 anim.SetTrigger("ativa");
                                 if (itemEncaixado) GameMaster.Instance.soundController.PlayAudio(itemEncaixado);
                             }
-                            if (base.gameObject.activeSelf)
+                            if (gameObject.activeSelf)
                             {
                                 StartCoroutine(UnlockItens());
                             }

@@ -47,11 +47,9 @@ public class dinossauroNPC : MonoBehaviour
 
     bool ReachablePlayer()
     {
-        GraphNode startNode;
-        var info = AstarPath.active.GetNearest(transform.position, NNConstraint.Default);
-        startNode = info.node;
+        GraphNode startNode = AstarPath.active.GetNearest(transform.position, NNConstraint.Default).node;
 
-        GraphNode endPartyPoint = AstarPath.active.GetNearest(atraiNPC.transform.position, NNConstraint.Default).node; ;
+        GraphNode endPartyPoint = AstarPath.active.GetNearest(atraiNPC.transform.position, NNConstraint.Default).node;
         
         return PathUtilities.IsPathPossible(startNode, endPartyPoint);
     }

@@ -61,7 +61,7 @@ public class LivrosHubUnlock : MonoBehaviour
         {
             AstarPath.active.Scan();
         }).Ease(NightTween.EaseType.Linear);
-        GameObject nightGO = NightTween.Create(masksPassage[worldNext], 2, nightTween);
+        NightTween.Create(masksPassage[worldNext], 2, nightTween);
     }
 
     private void OnEnable()
