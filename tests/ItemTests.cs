@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 4: items, padlocks, hints; world 4 (Piratas) made the current one in `extra` before the start.
+// items, padlocks, hints; world 4 (Piratas) made the current one in `extra` before the start.
 public class ItemTests
 {
 	Cena c; CadeadoClass cad; PassagemTrigger pt; ChaveClass errado, certo;

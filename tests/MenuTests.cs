@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 6: menus, age gate, store and sound settings, through the scene's buttons.
+// menus, age gate, store and sound settings, through the scene's buttons.
 public class MenuTests : IDisposable
 {
 	readonly TextWriter stdout = Console.Out;

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Path = System.IO.Path;
 
-// Issue 8: NPCs, tilting puzzles and the world's ambience, built in the hub as the game's scene would hold them.
+// NPCs, tilting puzzles and the world's ambience, built in the hub as the game's scene would hold them.
 public class NpcTests : IDisposable
 {
 	static readonly Vector3 Spot = new Vector3(5, 1, 0), Meio = new Vector3(0, -2, 0);
