@@ -264,10 +264,10 @@ public class Events : MonoBehaviour
             .Property(NTPropType.transformLocalScale, Vector3.one)
             .OnFinish(() =>
             {
-                Vector3 bebendo = new Vector3(1, 0, 1);
+                Vector3 escondido = new Vector3(1, 0, 1);
 
                 var propFinish = new NightTweenParams()
-                    .Property(NTPropType.transformLocalScale, bebendo)
+                    .Property(NTPropType.transformLocalScale, escondido)
                     .Delay(timeFeicao)
                     .OnFinish(() => 
                 {
@@ -287,7 +287,7 @@ public class Events : MonoBehaviour
             return;
 
         if (gm.worldNow == WORLD.Dinossauro)
-            gm.worldGO[1].GetComponent<TutorialAcelerometer>().ActvPensamento();
+            gm.worldGO[(int)WORLD.Dinossauro].GetComponent<TutorialAcelerometer>().ActvPensamento();
             
         painelTutorial.SetActive(true);
         painelTutorial.GetComponentInChildren<Text>().text = LanguageManager.GetWord((int)LanguageDatabase.GAME, tutorial);
@@ -296,10 +296,10 @@ public class Events : MonoBehaviour
             .Property(NTPropType.rectTransformAnchoredPosition, Vector2.zero)
             .OnFinish(() =>
             {
-                Vector2 bebendo = new Vector3(0, painelTutorial.GetComponent<RectTransform>().rect.height * -1);
+                Vector2 escondido = new Vector3(0, painelTutorial.GetComponent<RectTransform>().rect.height * -1);
 
                 var propFinish = new NightTweenParams()
-                    .Property(NTPropType.rectTransformAnchoredPosition, bebendo)
+                    .Property(NTPropType.rectTransformAnchoredPosition, escondido)
                     .Delay(timeFeicao)
                     .OnFinish(() =>
                     {

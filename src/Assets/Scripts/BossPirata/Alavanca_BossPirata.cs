@@ -98,10 +98,10 @@ public class Alavanca_BossPirata : MonoBehaviour
             NightTweenParams paramsAlavanca = new NightTweenParams();
             paramsAlavanca.Property(NTPropType.transformEulerAngles,alavancaToRotate[point].transform.eulerAngles).Ease(ease);
 
-            GameObject teste = NightTween.Create(estatuaMove, timeMove, paramsTioChefao);
-            GameObject testeAla = NightTween.Create(alavanca, 1, paramsAlavanca);
-            nghtTween.Add(teste);
-            nghtTween.Add(testeAla);
+            GameObject tweenEstatua = NightTween.Create(estatuaMove, timeMove, paramsTioChefao);
+            GameObject tweenAlavanca = NightTween.Create(alavanca, 1, paramsAlavanca);
+            nghtTween.Add(tweenEstatua);
+            nghtTween.Add(tweenAlavanca);
 
             point++;
             if (point >= pointsToMove.Count)

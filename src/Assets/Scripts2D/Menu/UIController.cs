@@ -134,15 +134,15 @@ public class UIController : MonoBehaviour {
     public void AtivaListaLivros() {
         if (actv == false) {
             actv = true;
-            bool v = pnWorldLivros.activeSelf;
+            bool abrindo = pnWorldLivros.activeSelf;
             count = 0;
 
-            if (v == false) {
+            if (abrindo == false) {
                 pnWorldLivros.SetActive(true);
                 chavesCountUI.CallChaveMenu(false);
-                v = true;
+                abrindo = true;
             } else {
-                v = false;
+                abrindo = false;
             }
 
             //DESTROI OS TWEENS ANTERIORES
@@ -155,7 +155,7 @@ public class UIController : MonoBehaviour {
                 nightTweenList.Clear();
             }
 
-            if (v == true) {
+            if (abrindo == true) {
                 qntClick++;
                 float d = 0f;
                 for (int i = listLivros.Count - 1; i > -1; i--) {
@@ -201,9 +201,9 @@ public class UIController : MonoBehaviour {
                 }
             }
 
-            btMochila.GetComponent<Image>().sprite = v == false ? imageBackpack[0] : imageBackpack[1];
+            btMochila.GetComponent<Image>().sprite = abrindo == false ? imageBackpack[0] : imageBackpack[1];
 
-            if(v == true) {
+            if(abrindo == true) {
                 PlayEffect(2);
             }
             else {
